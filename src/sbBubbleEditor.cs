@@ -1,0 +1,78 @@
+using UnityEngine;
+using System.Xml;
+using System;
+
+public class sbBubbleEditor : sbBubble
+{
+	/// <summary>
+	/// Static field shared by all editor creatures, so it always points to the last one created.
+	/// </summary>
+	private static GameObject bubble;
+	
+    public static new sbCell Create(GameObject parent, XmlAttributeCollection cellParams)
+    {
+        BubbleType bubbleType = (BubbleType)Enum.Parse(typeof(BubbleType), cellParams.GetNamedItem("bubbleType").Value);
+        int bubbleSize = int.Parse(cellParams.GetNamedItem("bubbleSize").Value);
+
+        return Create(parent, bubbleType, bubbleSize);
+    }
+
+    /// <summary>
+    /// Editor-only creature with static icons in place of the animator; sizes 1 to 4 are assumed
+    /// when choosing icons.
+    /// </summary>
+    public static new sbCell Create(GameObject parent, BubbleType bubbleType, int bubbleSize)
+    {
+        sbBubbleEditor editorBubble = (sbBubbleEditor)LoadPrefab<sbBubbleEditor>(parent, Type.bubble);
+        editorBubble.bubbleType = bubbleType;
+        editorBubble.bubbleSize = bubbleSize;
+
+		bubble = ((GameObject)NGUITools.AddChild(editorBubble.gameObject, (GameObject)Resources.Load("Game/BubbleEditor")));
+
+     	editorBubble.gameObject.AddComponent<BoxCollider>().size = new Vector3(128, 128, 1);
+        editorBubble.bubbleParts = bubble.GetComponent<sbBubbleParts>();
+        sbBubbleColor.UpdateColor(editorBubble);
+
+        bubble.transform.localScale = new Vector3(100f, 100f, 1f);
+        if (bubbleType == BubbleType.bubbleTarget)
+        {
+            NGUITools.AddChild(editorBubble.gameObject, (GameObject)Resources.Load("Game/Target"));
+        }
+		
+        editorBubble.UpdateSprite();
+        return editorBubble;
+    }
+	
+	public static new sbCell Clone (sbCell cell)
+	{
+		sbCell newCell;
+		if (cell.type == Type.bubble)
+		{
+			sbBubbleEditor tmpBubble = (sbBubbleEditor)cell;
+			newCell = sbBubbleEditor.Create(cell.transform.parent.gameObject, tmpBubble.bubbleType, tmpBubble.bubbleSize);
+		}
+		else
+		{
+			newCell = sbBubbleEditor.Create(cell.transform.parent.gameObject, BubbleType.bubbleNormal, 1);
+		}
+		
+		newCell.transform.localPosition = cell.transform.localPosition;
+		newCell.name = cell.name;
+		newCell.id = cell.id;
+		
+		return newCell;
+	}
+	
+	public override void UpdateSprite()
+    {
+        int type = (int)bubbleType;
+        int size = bubbleSize - 1;
+
+		// The icon table holds four sizes per type, e.g. a multi creature of size 2 uses index
+		// 2*4+1 = 9.
+		bubble.transform.Find("bubble_bodyIn").GetComponent<SpriteRenderer>().sprite = sbCreationManager.Instance.bubbleIcons[type*4+size];
+		bubble.transform.Find("bubble_number").GetComponent<SpriteRenderer>().sprite = sbCreationManager.Instance.numberIcons[size];
+		
+        sbBubbleColor.UpdateColor(this);
+    }
+}
