@@ -110,9 +110,8 @@ public class sbPopupGameEnd : sbPopup {
 				coinsGained.gameObject.SetActive (true);
 				coinsGained.GetComponent<sbLabelUpdater>().Set(coinsGained, 0, _coinsGained, 2, "N0");
 			}
-			// Survival already lights the bulbs when the score count-up ends; running this too
-			// would fire the triggers again on complete.
-			if (sbLevel.Instance.levelType != SB_LEVELTYPE.EDITOR_PREVIEW) {
+			// The editor's play mode earns no tokens, so it lights no bulbs.
+			if (sbLevel.Instance.levelType != sbLevel.LevelType.editorPreview) {
 				//animate light bulbs
 				StartCoroutine("UpdateLightBulbs");
 			}

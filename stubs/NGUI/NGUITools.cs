@@ -1,0 +1,52 @@
+// Stand-in for NGUI's NGUITools: children under a parent, sprites, and button sounds.
+using UnityEngine;
+
+public static class NGUITools
+{
+	/// <summary>The name of the last clip PlaySound played (a null clip, as when muted, plays nothing).</summary>
+	public static string lastSound;
+
+	/// <summary>A new empty object under parent, at its origin.</summary>
+	public static GameObject AddChild(GameObject parent)
+	{
+		GameObject go = new GameObject();
+		Place(go.transform, parent, Vector3.zero, Quaternion.identity, Vector3.one);
+		return go;
+	}
+
+	/// <summary>A copy of prefab under parent, keeping the prefab's local position, rotation and scale.</summary>
+	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		GameObject go = (GameObject)Object.Instantiate(prefab);
+		Transform t = go.transform;
+		Place(t, parent, t.localPosition, t.localRotation, t.localScale);
+		return go;
+	}
+
+	public static UISprite AddSprite(GameObject go, UIAtlas atlas, string spriteName)
+	{
+		GameObject child = AddChild(go);
+		child.name = "Sprite";
+		UISprite sprite = child.AddComponent<UISprite>();
+		sprite.atlas = atlas;
+		sprite.spriteName = spriteName;
+		return sprite;
+	}
+
+	public static void PlaySound(AudioClip clip)
+	{
+		if (clip != null)
+		{
+			lastSound = clip.name;
+		}
+	}
+
+	static void Place(Transform t, GameObject parent, Vector3 position, Quaternion rotation, Vector3 scale)
+	{
+		t.parent = parent.transform;
+		t.localPosition = position;
+		t.localRotation = rotation;
+		t.localScale = scale;
+		t.gameObject.layer = parent.layer;
+	}
+}
