@@ -1,6 +1,8 @@
 // Drives the game as the host does: the host's scenes, the engine stand-in's frame step, taps and
 // alert answers. Each test starts from fresh statics and its own saved-data folder.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -68,28 +70,58 @@ public static class Play
 		return Host.Screen();
 	}
 
-	/// <summary>Every static of the game and the stand-ins back to its first value; the engine
-	/// resets its own.</summary>
+	static Dictionary<FieldInfo, object> _firstValues;
+
+	/// <summary>Every static of the game and the stand-ins back to its first value (collections
+	/// copied, so a test's changes don't stay); the engine resets its own.</summary>
 	static void ResetStatics()
 	{
 		Engine.Reset();
-		foreach (Type type in new[] { typeof(sbMainController), typeof(NativeBridge) }.SelectMany(t => t.Assembly.GetTypes()))
+		if (_firstValues == null)
 		{
-			if (type.IsGenericTypeDefinition || type.Namespace == "UnityEngine")
+			_firstValues = new Dictionary<FieldInfo, object>();
+			foreach (Type type in new[] { typeof(sbMainController), typeof(NativeBridge) }.SelectMany(t => t.Assembly.GetTypes()))
 			{
-				continue;
-			}
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				if (!field.IsLiteral && !field.IsInitOnly)
+				if (!type.IsGenericTypeDefinition && type.Namespace != "UnityEngine")
 				{
-					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					{
+						if (!field.IsLiteral)
+						{
+							_firstValues[field] = Copy(field.GetValue(null));
+						}
+					}
 				}
 			}
-			if (type.TypeInitializer != null)
+		}
+		foreach (KeyValuePair<FieldInfo, object> first in _firstValues)
+		{
+			if (!first.Key.IsInitOnly)
 			{
-				type.TypeInitializer.Invoke(null, null);
+				first.Key.SetValue(null, Copy(first.Value));
+			}
+			else if (first.Value is IList list && !(list is Array))
+			{
+				IList now = (IList)first.Key.GetValue(null);
+				now.Clear();
+				foreach (object item in list)
+				{
+					now.Add(item);
+				}
 			}
 		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array array)
+		{
+			return array.Clone();
+		}
+		if (value is IList || value is IDictionary)
+		{
+			return Activator.CreateInstance(value.GetType(), value);
+		}
+		return value;
 	}
 }

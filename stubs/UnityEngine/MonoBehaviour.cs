@@ -39,7 +39,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && go.inScene && !destroyed) Engine.Refresh(mb);
             }
         }
-        public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -60,7 +59,7 @@ namespace UnityEngine
         {
             if (!go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + go.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + go.name + "' is inactive!");
                 return null;
             }
             var c = new Coroutine { owner = this, name = name };

@@ -98,7 +98,6 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetInt(string key, int value) { S.ints[key] = value; Save(); }
         public static void SetFloat(string key, float value) { S.floats[key] = value; Save(); }

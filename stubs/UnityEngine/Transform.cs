@@ -1,12 +1,11 @@
 // Stand-in for Unity's engine (UnityEngine): Transform - hierarchy, paths, local and world position/rotation/scale.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] Transform _parent;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -15,20 +14,20 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) => SetParent(p, true);
-        public void SetParent(Transform p, bool worldPositionStays)
+        // The world position, rotation and scale stay, as in Unity.
+        public Transform parent
         {
-            Vector3 pos = position, scale = lossyScale;
-            Quaternion rot = rotation;
-            AttachTo(p);
-            if (worldPositionStays)
+            get { return _parent; }
+            set
             {
+                Vector3 pos = position, scale = lossyScale;
+                Quaternion rot = rotation;
+                AttachTo(value);
                 position = pos;
                 rotation = rot;
-                localScale = p is null ? scale : Div(scale, p.lossyScale);
+                localScale = value is null ? scale : Div(scale, value.lossyScale);
+                if (gameObject.inScene) Engine.RefreshTree(gameObject);
             }
-            if (gameObject.inScene) Engine.RefreshTree(gameObject);
         }
         internal void AttachTo(Transform p)
         {
@@ -39,7 +38,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // "a/b": child a, then its child b (inactive ones too, as in Unity).
         public Transform Find(string path)
