@@ -89,7 +89,7 @@ public class sbHUDController : SingletonMonoBehaviour<sbHUDController>
 		Time.timeScale = 1f;
 		if (sbLevel.Instance.levelType == sbLevel.LevelType.editorPreview)
 		{
-			sbMainController.Instance.LoadMenu("MenuMain", true);
+			sbMainController.Instance.LoadMenu("MenuWorldSelection", true);
 			sbMainController.Instance.ShowLevelEditorPopup();
 		}
 		else

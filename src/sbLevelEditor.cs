@@ -36,24 +36,38 @@ public class sbLevelEditor : sbLevel
 	}
 
 	/// <summary>
-	/// Puts a new cell of the chosen tool in the pressed cell's place, with its id.
+	/// Replaces the pressed cell with a clone of the chosen tool, in its place and with its id.
 	/// </summary>
 	public override void OnCellClicked(sbCell cell)
 	{
 		sbCell newCell;
 		if (_toolCellType == sbCell.Type.bubble)
 		{
-			newCell = sbBubbleEditor.Create(_grid, _toolBubbleType, _toolBubbleSize);
+			sbBubbleEditor bubble = (sbBubbleEditor)sbBubbleEditor.Clone(cell);
+			bubble.bubbleType = _toolBubbleType;
+			bubble.bubbleSize = _toolBubbleSize;
+			bubble.UpdateSprite();
+			// The clone carries the target mark of the cell it replaced: only a target keeps one.
+			Transform target = bubble.transform.FindChild("Target(Clone)");
+			if (target != null)
+			{
+				Destroy(target.gameObject);
+			}
+			if (_toolBubbleType == sbBubble.BubbleType.bubbleTarget)
+			{
+				NGUITools.AddChild(bubble.gameObject, (GameObject)Resources.Load("Game/Target"));
+			}
+			newCell = bubble;
 		}
 		else
 		{
-			newCell = sbCell.Create(_grid, _toolCellType);
+			newCell = sbCell.Clone(cell, _toolCellType);
 		}
 		if (newCell.type != sbCell.Type.boundary)
 		{
 			sbTileManager.applyEffectToTile(newCell.background);
 		}
-		PlaceCell(newCell, cell.id);
+		cells[cell.id] = newCell;
 		Destroy(cell.gameObject);
 	}
 

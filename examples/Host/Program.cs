@@ -51,13 +51,21 @@ public static class Host
 	{
 		string[] words = line.Trim().Split(new char[] { ' ' }, 2);
 		string arg = words.Length > 1 ? words[1].Trim() : string.Empty;
+		string path = words[0] == "drag" ? arg.Substring(0, Math.Max(0, arg.LastIndexOf(' '))) : arg;
+		if ((words[0] == "tap" || words[0] == "drag" || words[0] == "press") && GameObject.Find(path) == null)
+		{
+			Console.WriteLine("not on screen: " + path);
+			return true;
+		}
+		if (words[0] == "answer" && NativeBridge.openAlert == null)
+		{
+			Console.WriteLine("no alert is open");
+			return true;
+		}
 		switch (words[0])
 		{
 			case "tap": UICamera.Tap(GameObject.Find(arg)); break;
-			case "drag":
-				int split = arg.LastIndexOf(' ');
-				UICamera.Drag(GameObject.Find(arg.Substring(0, split)), float.Parse(arg.Substring(split + 1), CultureInfo.InvariantCulture));
-				break;
+			case "drag": UICamera.Drag(GameObject.Find(path), float.Parse(arg.Substring(path.Length), CultureInfo.InvariantCulture)); break;
 			case "press": UICamera.Press(GameObject.Find(arg)); break;
 			case "release": UICamera.Release(); break;
 			case "answer": NativeBridge.Answer(arg); break;
