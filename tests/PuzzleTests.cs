@@ -120,6 +120,15 @@ public class PuzzleTests
 		Play.Tap(Out + "Buttons/Replay");
 		Assert.Equal(13, D.dropsInBank);
 		Assert.Equal(3, L.ammo);
+		// World 2's continue is the store's "moreDrops": unpaid, it fails and offers Continue again.
+		D.currentWorldId = 2;
+		Grid(1, "ammo=\"1\" bonusGoal=\"ammo\" bonusValue=\"1\"", B(0, 1));
+		T(0);
+		UICamera.Tap(Play.Find(Out + "Buttons/Continue"));
+		Play.Run(0.2f);
+		Assert.Equal(NativeBridge.openAlert.message, Localization.instance.Get("menu_storeFailed"));
+		Assert.Equal(0, L.ammo);
+		Assert.True(Play.Find(Out + "Buttons/Continue").activeSelf);
 	}
 
 	[Fact]
