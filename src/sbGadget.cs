@@ -10,20 +10,18 @@ public class sbGadget
 		stepBack		// Undoes the last turn in a level
 	}
 
-	public static Dictionary<Type, sbGadget> gadgets = new Dictionary<Type, sbGadget>();
+	public static Dictionary<Type, sbGadget> gadgets;
 
-	public Type type;
 	public int cost;							// Price in coins
 
-	public sbGadget(Type type, int cost)
+	public sbGadget(int cost)
 	{
-		this.type = type;
 		this.cost = cost;
 	}
 
 	public static void Init()
 	{
 		gadgets = new Dictionary<Type, sbGadget>();
-		gadgets.Add(Type.stepBack, new sbGadget(Type.stepBack, 50));
+		gadgets.Add(Type.stepBack, new sbGadget(50));
 	}
 }

@@ -3,9 +3,6 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	/// <summary>The name of the last clip PlaySound played (a null clip, as when muted, plays nothing).</summary>
-	public static string lastSound;
-
 	/// <summary>A new empty object under parent, at its origin.</summary>
 	public static GameObject AddChild(GameObject parent)
 	{
@@ -33,12 +30,9 @@ public static class NGUITools
 		return sprite;
 	}
 
+	/// <summary>No audio here: the clip is not played.</summary>
 	public static void PlaySound(AudioClip clip)
 	{
-		if (clip != null)
-		{
-			lastSound = clip.name;
-		}
 	}
 
 	static void Place(Transform t, GameObject parent, Vector3 position, Quaternion rotation, Vector3 scale)
