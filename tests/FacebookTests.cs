@@ -18,7 +18,7 @@ public class FacebookTests
 		return Play.Find(Drop + "Notification/Count").GetComponent<UILabel>().text;
 	}
 
-	// Main menu, five levels of world 1 done, a bank with room, then the world selection.
+	// Main menu, five levels of world 1 done, a bank with room, then the world selection (its rate prompt declined).
 	static void ToWorlds(string friends)
 	{
 		Play.ToMainMenu();
@@ -32,6 +32,8 @@ public class FacebookTests
 			sbGameData.Instance.UpdateSavedDropFriendData(friends);
 		}
 		Relaunch();
+		Play.Run(5);
+		Play.Answer("0");
 	}
 
 	static void Relaunch()

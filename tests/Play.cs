@@ -53,9 +53,16 @@ public static class Play
 		return go;
 	}
 
+	/// <summary>A tap as the host passes it on: refused when an alert or a newer popup covers path.</summary>
 	public static void Tap(string path)
 	{
-		UICamera.Tap(Find(path));
+		string refusal;
+		GameObject go = Host.Reach(path, out refusal);
+		if (go == null)
+		{
+			throw new Exception(refusal + "\n" + Host.Screen());
+		}
+		UICamera.Tap(go);
 		Run(Host.secondsPerCommand);
 	}
 

@@ -93,7 +93,7 @@ public class PuzzleTests
 		Play.Tap(Pause + "Restart2");
 		Assert.Same(level, L);
 		Assert.Equal(2, D.dropsInBank);
-		Play.Find("Camera/PopupRefillDropBank(Clone)");
+		Play.Tap("Camera/PopupRefillDropBank(Clone)/Buttons/Home");
 		Play.Tap(Pause + "Cancel");
 		Play.Tap(Pause + "Quit");
 		Play.Tap(Pause + "Quit");
@@ -113,9 +113,10 @@ public class PuzzleTests
 		T(0);
 		D.UpdateCoins(-50);
 		Play.Tap(Out + "Buttons/Continue");
-		Play.Tap("Camera/PopupStore(Clone)/Buttons/Close");
-		Assert.Equal("Continue  5", Play.Find(Out + "Content/ContinueText").GetComponent<UILabel>().text);
+		// The store pauses the level: the pause popup opens over it.
 		Play.Tap(Pause + "Cancel");
+		Play.Tap("Camera/PopupStore(Clone)/Buttons/Close");
+		Assert.Equal("Continue  2", Play.Find(Out + "Content/ContinueText").GetComponent<UILabel>().text);
 		Play.Run(4);
 		Play.Tap(Out + "Buttons/Replay");
 		Assert.Equal(13, D.dropsInBank);

@@ -1,4 +1,5 @@
 // Stand-in for NGUI's NGUITools: children under a parent, sprites, and button sounds.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class NGUITools
@@ -30,9 +31,15 @@ public static class NGUITools
 		return sprite;
 	}
 
-	/// <summary>No audio here: the clip is not played.</summary>
+	/// <summary>The names of the clips played, for the host's screen; no audio here.</summary>
+	public static readonly List<string> soundsPlayed = new List<string>();
+
 	public static void PlaySound(AudioClip clip)
 	{
+		if (clip != null)
+		{
+			soundsPlayed.Add(clip.name);
+		}
 	}
 
 	static void Place(Transform t, GameObject parent, Vector3 position, Quaternion rotation, Vector3 scale)

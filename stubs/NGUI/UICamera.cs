@@ -5,6 +5,8 @@ public class UICamera : MonoBehaviour
 {
 	public static GameObject hoveredObject;
 
+	const int dragFrames = 10;
+
 	static GameObject pressedObject;
 	internal static Vector2 dragDelta;      // the current touch's move, read by UIScrollView.Drag
 	internal static bool dragMoved;         // a scroll view took the current drag
@@ -28,20 +30,31 @@ public class UICamera : MonoBehaviour
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>A touch dragged dx pixels sideways from go. If no receiver moved a scroll view, the
-	/// scroll view on go or its parents is dragged.</summary>
+	/// <summary>A touch dragged dx pixels sideways from go, as a finger moves: one OnDrag step a frame over
+	/// dragFrames frames. If no receiver moved a scroll view, the scroll view on go or its parents is dragged.</summary>
 	public static void Drag(GameObject go, float dx)
 	{
 		hoveredObject = go;
-		dragDelta = new Vector2(dx, 0f);
+		dragDelta = new Vector2(dx / dragFrames, 0f);
 		dragMoved = false;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnDrag", dragDelta, SendMessageOptions.DontRequireReceiver);
-		UIScrollView scrollView = dragMoved ? null : UIScrollView.Find(go.transform);
-		if (scrollView != null)
+		UIScrollView scrollView = null;
+		for (int i = 0; i < dragFrames; i++)
 		{
-			scrollView.Press(true);
-			scrollView.Drag();
+			go.SendMessage("OnDrag", dragDelta, SendMessageOptions.DontRequireReceiver);
+			if (i == 0 && !dragMoved)
+			{
+				scrollView = UIScrollView.Find(go.transform);
+				if (scrollView != null)
+				{
+					scrollView.Press(true);
+				}
+			}
+			if (scrollView != null)
+			{
+				scrollView.Drag();
+			}
+			Engine.Step();
 		}
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		if (scrollView != null)

@@ -1,5 +1,5 @@
-// Stand-in for the phone (NativeBridge): alerts, local notifications and audio focus, printed to the console;
-// the host or a test answers the open alert with NativeBridge.Answer.
+// Stand-in for the phone (NativeBridge): alerts, local notifications, audio focus and the phone's music events,
+// printed to the console; the host or a test answers the open alert with NativeBridge.Answer.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,6 +36,7 @@ public static class NativeBridge
 	public static string musicObjectName;    // where the device's music events (pause / resume / loss) go
 	public static string musicCallback;
 	public static bool audioFocus;
+	static bool _deviceMusicPlaying;
 
 	public static void ShowAlert(string title, string message, string button0, string button1, string button2,
 		string objectName, string callback, bool cancelable = true, int inputType = 0, int maxLength = 0)
@@ -53,10 +54,15 @@ public static class NativeBridge
 	{
 		Alert alert = openAlert;
 		openAlert = null;
-		GameObject receiver = string.IsNullOrEmpty(alert.objectName) ? null : GameObject.Find(alert.objectName);
-		if (receiver != null && !string.IsNullOrEmpty(alert.callback))
+		Send(alert.objectName, alert.callback, text);
+	}
+
+	static void Send(string objectName, string callback, string text)
+	{
+		GameObject receiver = string.IsNullOrEmpty(objectName) ? null : GameObject.Find(objectName);
+		if (receiver != null && !string.IsNullOrEmpty(callback))
 		{
-			receiver.SendMessage(alert.callback, text, SendMessageOptions.DontRequireReceiver);
+			receiver.SendMessage(callback, text, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -84,6 +90,17 @@ public static class NativeBridge
 
 	public static bool IsDeviceMusicPlaying()
 	{
-		return false;
+		return _deviceMusicPlaying;
+	}
+
+	/// <summary>The phone's music player sends an event ("pause": its music starts, so the game's pauses;
+	/// "resume": its music stops; "loss"): IsDeviceMusicPlaying follows it, the registered callback gets it.</summary>
+	public static void SendDeviceMusicEvent(string message)
+	{
+		if (message == "pause" || message == "resume")
+		{
+			_deviceMusicPlaying = message == "pause";
+		}
+		Send(musicObjectName, musicCallback, message);
 	}
 }

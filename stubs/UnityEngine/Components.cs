@@ -5,17 +5,17 @@ using System.IO;
 
 namespace UnityEngine
 {
-    // World units are UI pixels; the camera sits at the origin looking along +z.
+    // The camera sits at the origin looking along +z; a screen pixel is its object's scale (the UI scale) in world units.
     public class Camera : Behaviour
     {
-        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z);
-        public Ray ScreenPointToRay(Vector3 s) => new Ray(new Vector3(s.x - Screen.width / 2f, s.y - Screen.height / 2f, -1000f), Vector3.forward);
+        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x / transform.lossyScale.x + Screen.width / 2f, p.y / transform.lossyScale.y + Screen.height / 2f, p.z);
+        public Ray ScreenPointToRay(Vector3 s) => new Ray(new Vector3((s.x - Screen.width / 2f) * transform.lossyScale.x, (s.y - Screen.height / 2f) * transform.lossyScale.y, -1000f), Vector3.forward);
     }
 
-    // Records parameters; nothing animates.
+    // Records parameters (a trigger as true), which the host's screen shows; nothing animates.
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1f;
         public void SetTrigger(string name) => parameters[name] = true;
         public void SetInteger(string name, int value) => parameters[name] = value;
