@@ -221,7 +221,6 @@ public class sbGameData
 	public bool isSoundMuted
 	{
 		get { return PlayerPrefs.GetInt("soundMuted", 0) == 1; }
-		set { PlayerPrefs.SetInt("soundMuted", value ? 1 : 0); }
 	}
 
 	public void UpdateUsersAge(int age)

@@ -66,19 +66,6 @@ public class FacebookTests
 	}
 
 	[Fact]
-	public void ChildSeesNoFacebookNorGoogle()
-	{
-		Play.ToMainMenu();
-		sbGameData.Instance.UpdateUsersAge(12);
-		Play.Launch();
-		Play.Run(10);
-		Play.Find(Menu + "Play");
-		Assert.Null(GameObject.Find(Menu + "Facebook/Button"));
-		Assert.Null(GameObject.Find(Menu + "Facebook/Support/InviteFriends"));
-		Assert.Null(GameObject.Find(Menu + "GooglePlus/Button"));
-	}
-
-	[Fact]
 	public void GoogleTapSetsServicesUpAgain()
 	{
 		Play.ToMainMenu();

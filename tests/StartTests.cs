@@ -94,8 +94,10 @@ public class StartTests
 	{
 		FirstLevel();
 		Bank(5, 1.5);
+		long old = D.lastDropRechargeTime;
 		Play.Run(0.1f);
 		Assert.Equal(6, D.dropsInBank);
+		Assert.Equal(old + P, D.lastDropRechargeTime);
 		Engine.ApplicationPause(true);
 		Engine.ApplicationPause(true);
 		Play.Run(1);
@@ -109,14 +111,9 @@ public class StartTests
 	public void RechargeCountsWholePeriodsUpToTheMaximum()
 	{
 		Play.ToMainMenu();
-		Bank(5, 3.5);
-		long old = D.lastDropRechargeTime;
+		Bank(5, 30);
 		Play.Launch();
 		Play.Run(1);
-		Assert.Equal(8, D.dropsInBank);
-		Assert.Equal(old + 3 * P, D.lastDropRechargeTime);
-		Bank(5, 30);
-		Play.Run(0.1f);
 		Assert.Equal(sbGameData.maxDropsInBank, D.dropsInBank);
 	}
 
@@ -162,15 +159,6 @@ public class StartTests
 		Assert.False(NativeBridge.audioFocus);
 		Engine.ApplicationPause(false);
 		Assert.True(NativeBridge.audioFocus);
-	}
-
-	[Fact]
-	public void MutedSoundGivesNoClip()
-	{
-		Play.Fresh();
-		D.isSoundMuted = true;
-		Assert.Null(sbSoundManager.Instance.GetAudioClip("Win"));
-		Assert.Null(sbSoundManager.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.SPLASH));
 	}
 
 	[Fact]

@@ -4,11 +4,8 @@ using UnityEngine;
 
 public class SpringPanel : MonoBehaviour
 {
-	public delegate void OnFinished();
-
 	public Vector3 target;
 	public float strength = 10f;
-	public OnFinished onFinished;
 
 	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
 	{
@@ -19,7 +16,6 @@ public class SpringPanel : MonoBehaviour
 		}
 		spring.target = pos;
 		spring.strength = strength;
-		spring.onFinished = null;
 		spring.enabled = true;
 		return spring;
 	}
@@ -32,10 +28,6 @@ public class SpringPanel : MonoBehaviour
 		if (done)
 		{
 			enabled = false;
-			if (onFinished != null)
-			{
-				onFinished();
-			}
 		}
 	}
 }

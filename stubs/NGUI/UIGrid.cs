@@ -1,13 +1,9 @@
-// Stand-in for NGUI's UIGrid: lays its children in a row or a column, one cell apart.
+// Stand-in for NGUI's UIGrid: lays its children in a row, one cell apart.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 
 	public void Reposition()
 	{
@@ -15,9 +11,7 @@ public class UIGrid : MonoBehaviour
 		{
 			Transform child = transform.GetChild(i);
 			float z = child.localPosition.z;
-			child.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * i, 0f, z)
-				: new Vector3(0f, -cellHeight * i, z);
+			child.localPosition = new Vector3(cellWidth * i, 0f, z);
 		}
 	}
 }

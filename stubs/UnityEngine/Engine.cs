@@ -216,36 +216,27 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    // GetKeyDown and GetMouseButtonDown/Up hold for the one frame after the change.
+    // GetKeyDown holds for the one frame after the press.
     public static class Input
     {
         public static Vector3 mousePosition;
         static HashSet<KeyCode> keysPending = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
-        static bool held, downPending, upPending, down, up;
+        static bool held;
 
         public static void PressKey(KeyCode key) => keysPending.Add(key);
-        public static void SetMouseButton(bool isHeld)
-        {
-            if (held == isHeld) return;
-            held = isHeld;
-            if (isHeld) downPending = true; else upPending = true;
-        }
+        public static void SetMouseButton(bool isHeld) => held = isHeld;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && up;
 
         internal static void NextFrame()
         {
             keysDown = keysPending;
             keysPending = new HashSet<KeyCode>();
-            down = downPending; up = upPending;
-            downPending = upPending = false;
         }
         internal static void Reset()
         {
             keysPending.Clear(); keysDown.Clear();
-            held = downPending = upPending = down = up = false;
+            held = false;
             mousePosition = Vector3.zero;
         }
     }

@@ -9,12 +9,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        static string _root;
-        public static string root
-        {
-            get { return _root ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-            set { _root = value; }
-        }
+        static string root => Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         internal static void Clear() => cache.Clear();
 
@@ -72,7 +67,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
@@ -100,7 +94,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out int v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetInt(string key, int value) { S.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { S.floats[key] = value; Save(); }
         public static void SetString(string key, string value) { S.strings[key] = value; Save(); }
     }
 }
