@@ -119,11 +119,12 @@ public class sbEditorData
 	}
 
 	/// <summary>
-	/// Nothing records a scroll offset for the editor's list, so it always opens at the start.
+	/// The editor popup's scroll offset that centres the current map: the create item comes first,
+	/// then the maps, 300 apart (the cellWidth of Popups/PopupLevelEditor's grid). 0 with no current map.
 	/// </summary>
 	public float GetLevelSelectionOffset()
 	{
-		return 0f;
+		return -(GetCurrenMapIndex() + 1) * 300f;
 	}
 
 	public int GetEditorMapIdByIndex(int index)

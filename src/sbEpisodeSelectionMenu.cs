@@ -67,7 +67,7 @@ public class sbEpisodeSelectionMenu : MonoBehaviour
                 button.animator.SetInteger("state", 1);
                 StartCoroutine("OnCompleteWorld");
             }
-            else if (_worldCompleted + 1 == i)
+            else if (_worldCompleted >= 0 && _worldCompleted + 1 == i)
             {
                 button.animator.SetInteger("state", 0);
             }

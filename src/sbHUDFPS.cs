@@ -32,10 +32,10 @@ public class sbHUDFPS : MonoBehaviour
    // Update is called once per frame
    void  Update()
    {
-      timeleft -= Time.deltaTime;
-      // Adds the instantaneous rate 1/deltaTime scaled by timeScale, so a paused game (timeScale
+      timeleft -= Time.unscaledDeltaTime;
+      // Adds the instantaneous rate 1/unscaledDeltaTime scaled by timeScale, so a paused game (timeScale
       // 0) reads as 0 FPS.
-      accum += Time.timeScale/Time.deltaTime;
+      accum += Time.timeScale/Time.unscaledDeltaTime;
       ++frames;
       
       // Interval ended - update GUI text and start new interval

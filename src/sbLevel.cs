@@ -41,6 +41,8 @@ public class sbLevel : SingletonMonoBehaviour<sbLevel>
 	protected GameObject _grid;
 	protected bool _isTurnRunning;
 	protected bool _canStepBack;
+	protected int _bestTurnBurstAmount;
+	private int _bestTurnBurstAmountBeforeTurn;
 
 	/// <summary>
 	/// Reads ammo, maxAmmo (ammo when missing), width and height, takes maxAmmo drops from the bank
@@ -211,6 +213,7 @@ public class sbLevel : SingletonMonoBehaviour<sbLevel>
 			sbHUDTank.Instance.UpdateAmmo(0.3f);
 			isIdle = false;
 			currentTurnBurstAmount = 0;
+			_bestTurnBurstAmountBeforeTurn = _bestTurnBurstAmount;
 			turnsPlayed++;
 			_isTurnRunning = true;
 			bubble.IncreaseBubbleSize(1);
@@ -228,7 +231,8 @@ public class sbLevel : SingletonMonoBehaviour<sbLevel>
 
 	/// <summary>
 	/// The step-back gadget: with one in stock, a turn played and the level idle, spends the gadget,
-	/// puts every creature back as it was before the last turn and gives the drop back.
+	/// puts every creature and the best burst of a turn back as they were before the last turn and
+	/// gives the drop back.
 	/// </summary>
 	public void StepBack()
 	{
@@ -245,6 +249,7 @@ public class sbLevel : SingletonMonoBehaviour<sbLevel>
 			}
 			ammo++;
 			turnsPlayed--;
+			_bestTurnBurstAmount = _bestTurnBurstAmountBeforeTurn;
 			_canStepBack = false;
 			sbHUDTank.Instance.UpdateAmmo(0.3f);
 		}

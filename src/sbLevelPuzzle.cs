@@ -23,8 +23,6 @@ public class sbLevelPuzzle : sbLevel
 	public Goal bonusGoal;
 	public int bonusValue;
 
-	private int _bestTurnBurstAmount;
-
 	public static new sbLevelPuzzle Instance
 	{
 		get { return sbLevel.Instance as sbLevelPuzzle; }

@@ -130,8 +130,8 @@ public class sbPopupGameOutOfDrops : sbPopup {
 	public void OnContinueResumed() {
 		_continueTimer = 5;
 		continueText.text = _continueText + "  " + _continueTimer.ToString();
-		// Decide continue price depending on user free vs paid version
-		if (sbGameData.Instance.isFreeVersion) {
+		// A price of 0 means the continue is the "moreDrops" store product, as in Start.
+		if (_continuePrice == 0) {
 			IAPWarningLabel.text = Localization.instance.Get ("iap_warning_continue");
 			buttonContinue.SetActive (StoreManager.areProductsLoaded);
 			if (StoreManager.areProductsLoaded) {

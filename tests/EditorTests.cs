@@ -41,10 +41,10 @@ public class EditorTests
 		Play.Run(0.2f);
 	}
 
-	static void AtEditorPopup()
+	static void AtEditorPopup(string title)
 	{
 		Assert.Equal("MenuWorldSelection(Clone)", sbMainController.Instance.currentPage);
-		Assert.Equal("Level Editor", Text("PopupLevelEditor(Clone)/Title"));
+		Assert.Equal(title, Text("PopupLevelEditor(Clone)/Title"));
 	}
 
 	[Fact]
@@ -61,10 +61,10 @@ public class EditorTests
 		Assert.Equal("Delete puzzle 2?", Text("Content/Message"));
 		Play.Tap("Buttons/No");
 		Assert.Equal(3, Data.GetMapCount());
-		Center(2);
+		Assert.Equal("My puzzle 2", Text("PopupLevelEditor(Clone)/Title"));
 		Play.Tap("Buttons/Delete");
 		Play.Tap("Buttons/Yes");
-		AtEditorPopup();
+		AtEditorPopup("Level Editor");
 		Assert.Equal(3, Play.Find("Levels/Grid").transform.childCount);
 		Assert.Equal(3, Data.GetEditorMapIdByIndex(1));
 		Assert.DoesNotContain("id=\"2\"", Maps());
@@ -115,7 +115,7 @@ public class EditorTests
 		UICamera.Tap(Play.Find("Back"));
 		UICamera.Tap(Play.Find("Save"));
 		Play.Run(3);
-		AtEditorPopup();
+		AtEditorPopup("My puzzle 1");
 		Assert.False(Data.DoesLevelScreenShotExistById(1));
 	}
 
@@ -131,7 +131,7 @@ public class EditorTests
 		Assert.Equal(drops, sbGameData.Instance.dropsInBank);
 		Assert.Equal(coins, sbGameData.Instance.userCoins);
 		Play.Tap("Continue");
-		AtEditorPopup();
+		AtEditorPopup("My puzzle 1");
 		Play.Launch();
 		Play.Run(10);
 		Assert.True(Data.HasLevelBeenTestedByIndex(0));

@@ -12,6 +12,8 @@ public class MenuTests
 	static bool On(string p) { return GameObject.Find(p) != null; }
 	static string Page() { return sbMainController.Instance.currentPage; }
 	static void Back() { Input.PressKey(KeyCode.Escape); Play.Run(3); }
+	// The world button's animator state (0 locked, 1 unlocked, 2 complete): nothing else shows it.
+	static object State(int w) { return ((System.Collections.IDictionary)typeof(Animator).GetField("parameters", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Play.Find(W + "Worlds/World" + w).GetComponent<Animator>()))["state"]; }
 	static sbLevelButton Btn(int n) { return Play.Find(L + n + "/LevelButton(Clone)").GetComponent<sbLevelButton>(); }
 
 	// Main menu with world 0 done (its animation already seen), coins set, then world 1's map.
@@ -30,6 +32,7 @@ public class MenuTests
 	{
 		Play.ToMainMenu();
 		Play.Tap("Camera/MenuMain(Clone)/Play");
+		Assert.Equal(1, State(0));
 		Assert.Equal("Tutorial", Text(W + "Title"));
 		Assert.Equal("0/2", Text(W + "Tokens"));
 		UICamera.Drag(Play.Find(W + "Worlds/World1"), -600);
@@ -105,6 +108,7 @@ public class MenuTests
 		D.ResetBossNotification();
 		D.SetLevelTokens(1, 0, 1);
 		Play.Tap("Camera/MenuMain(Clone)/Play");
+		Assert.Equal(2, State(0));
 		Play.Tap(W + "Worlds/World1");
 		Assert.Equal("levelBulbOn", Btn(1).spriteTokens[0].spriteName);
 		Assert.Equal("levelBulbOff", Btn(1).spriteTokens[1].spriteName);

@@ -115,6 +115,7 @@ public class PuzzleTests
 		Play.Tap(Out + "Buttons/Continue");
 		Play.Tap("Camera/PopupStore(Clone)/Buttons/Close");
 		Assert.Equal("Continue  5", Play.Find(Out + "Content/ContinueText").GetComponent<UILabel>().text);
+		Assert.Equal("50", Play.Find(Out + "Buttons/Continue/Price").GetComponent<UILabel>().text);
 		Play.Tap(Pause + "Cancel");
 		Play.Run(4);
 		Play.Tap(Out + "Buttons/Replay");
@@ -153,6 +154,23 @@ public class PuzzleTests
 		Assert.Equal(2, L.numOfTargets);
 		Assert.Equal(1, L.ammo);
 		Assert.True(L.isIdle);
+	}
+
+	// The multi creature's diagonal drop bursts the other: two in a turn, stepped back; then one a turn.
+	[Fact]
+	public void SteppedBackComboGivesNoBonus()
+	{
+		First();
+		D.UpdateGadgetCount(sbGadget.Type.stepBack, 1);
+		Grid(3, "ammo=\"5\" bonusGoal=\"combo\" bonusValue=\"2\"", B(0, 4, "bubbleMulti") + B(6, 4) + B(13, 4));
+		T(0);
+		Play.Tap(H + "StepBack");
+		T(6);
+		T(0);
+		T(13);
+		Play.Run(3);
+		Assert.True(Play.Find(End + "Content/Bulb1").GetComponent<Animator>().enabled);
+		Assert.False(Play.Find(End + "Content/Bulb2").GetComponent<Animator>().enabled);
 	}
 
 	[Fact]
