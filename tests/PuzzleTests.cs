@@ -65,7 +65,7 @@ public class PuzzleTests
 		First();
 		Grid(1, "ammo=\"3\" bonusGoal=\"ammo\" bonusValue=\"1\"", B(0, 4) + B(2, 1, "bubbleTarget"));
 		T(0);
-		Assert.Equal("Out of drops", Play.Find(End + "Title").GetComponent<UILabel>().text);
+		Assert.Equal("Level failed", Play.Find(End + "Title").GetComponent<UILabel>().text);
 		Assert.False(Play.Find(End + "Content/Bulb1").GetComponent<Animator>().enabled);
 	}
 
