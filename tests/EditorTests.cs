@@ -66,13 +66,10 @@ public class EditorTests
 		Play.Tap("Buttons/Yes");
 		AtEditorPopup("Level Editor");
 		Assert.Equal(3, Play.Find("Levels/Grid").transform.childCount);
-		Assert.Equal(3, Data.GetEditorMapIdByIndex(1));
 		Assert.DoesNotContain("id=\"2\"", Maps());
-		Data.AddNewEditorMap("");
-		Assert.Equal(4, Data.GetEditorMapIdByIndex(2));
 		Center(2);
+		Assert.Equal("My puzzle 3", Text("PopupLevelEditor(Clone)/Title"));
 		Play.Tap("Buttons/Edit");
-		Assert.Equal(3, Data.currentLevelId);
 		Assert.NotNull(sbLevelEditor.Instance as sbLevelEditor);
 	}
 

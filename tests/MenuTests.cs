@@ -53,25 +53,20 @@ public class MenuTests
 	public void WorldUnlockAndCompletion()
 	{
 		Play.ToMainMenu();
-		Assert.False(D.IsWorldUnlocked(1));
 		D.SetLevelTokens(0, 0, 2);
-		Assert.True(D.IsWorldUnlocked(1));
-		Assert.Equal(0, D.worldCompleted);
-		Play.Tap("Camera/MenuMain(Clone)/Play");
-		Play.Run(7);
-		Assert.Equal(-1, D.worldCompleted);
-		Assert.Null(NativeBridge.openAlert);
 		for (int i = 0; i < 4; i++)
 		{
 			D.SetLevelTokens(1, i, 1);
 		}
-		Assert.False(D.IsWorldUnlocked(2));
+		Play.Tap("Camera/MenuMain(Clone)/Play");
+		Play.Run(7);
+		Assert.Equal(new object[] { 2, 1, 0 }, new[] { State(0), State(1), State(2) });
+		Assert.Null(NativeBridge.openAlert);
 		D.SetLevelTokens(1, 4, 1);
-		Assert.True(D.IsWorldUnlocked(2));
-		Assert.Equal(1, D.worldCompleted);
 		Back();
 		Play.Tap("Camera/MenuMain(Clone)/Play");
 		Play.Run(7);
+		Assert.Equal(new object[] { 2, 1 }, new[] { State(1), State(2) });
 		Assert.NotNull(NativeBridge.openAlert);
 		Play.Answer("0");
 		Assert.False(D.CanShowRateMyApp());

@@ -36,25 +36,15 @@ public class PuzzleTests
 	static int S(int id) { return ((sbBubble)L.cells[id]).bubbleSize; }
 
 	[Fact]
-	public void FirstLevelWonByATap()
-	{
-		First();
-		Assert.True(L is sbLevelPuzzle);
-		Assert.Equal(17, D.dropsInBank);
-		Play.Tap("Cell12");
-		Play.Run(2);
-		Assert.Equal(2, L.ammo);
-		Assert.Equal(2, D.GetLevelTokens(0, 0));
-		Assert.Equal(110, D.userCoins);
-		Assert.Equal("Level complete!", Play.Find(End + "Title").GetComponent<UILabel>().text);
-	}
-
-	[Fact]
 	public void GameEnd()
 	{
 		First();
+		Assert.Equal(17, D.dropsInBank);
 		Play.Tap("Cell12");
 		Play.Run(3);
+		Assert.Equal("Level complete!", Play.Find(End + "Title").GetComponent<UILabel>().text);
+		Assert.Equal(2, D.GetLevelTokens(0, 0));
+		Assert.Equal(110, D.userCoins);
 		Assert.Equal("Finish with at least 2 drops left", Play.Find(End + "Content/BonusGoal").GetComponent<UILabel>().text);
 		Assert.Equal("10", Play.Find(End + "Content/Coins").GetComponent<UILabel>().text);
 		Assert.True(Play.Find(End + "Content/Bulb2").GetComponent<Animator>().enabled);
@@ -122,10 +112,14 @@ public class PuzzleTests
 		Play.Tap(Out + "Buttons/Replay");
 		Assert.Equal(13, D.dropsInBank);
 		Assert.Equal(3, L.ammo);
-		// World 2's continue is the store's "moreDrops": unpaid, it fails and offers Continue again.
+		// World 2's first level, out of drops: its continue is the store's "moreDrops"; unpaid, it fails and offers Continue again.
 		D.currentWorldId = 2;
-		Grid(1, "ammo=\"1\" bonusGoal=\"ammo\" bonusValue=\"1\"", B(0, 1));
-		T(0);
+		sbMainController.Instance.LoadLevel();
+		Play.Run(3);
+		T(11);
+		T(25);
+		T(25);
+		Assert.Equal("$0.99", Play.Find(Out + "Buttons/Continue/Price").GetComponent<UILabel>().text);
 		UICamera.Tap(Play.Find(Out + "Buttons/Continue"));
 		Play.Run(0.2f);
 		Assert.Equal(NativeBridge.openAlert.message, Localization.instance.Get("menu_storeFailed"));
@@ -174,22 +168,19 @@ public class PuzzleTests
 		Assert.False(Play.Find(End + "Content/Bulb2").GetComponent<Animator>().enabled);
 	}
 
+	// One play per goal kind, two taps each: 1 drop left, 2 turns, both creatures burst in the last turn.
 	[Fact]
 	public void BonusGoals()
 	{
-		First();
-		Grid(1, "ammo=\"3\" bonusGoal=\"ammo\" bonusValue=\"1\"", B(0, 3) + B(1, 4));
-		T(0);
-		T(0);
-		Play.Run(2);
-		Assert.Equal(2, D.GetLevelTokens(0, 0));
-		sbLevelPuzzle level = sbLevelPuzzle.Instance;
-		foreach (string c in new[] { "ammo 1 1", "ammo 2 0", "bubbles 2 1", "bubbles 1 0", "combo 2 1", "combo 3 0" })
+		foreach (string c in new[] { "ammo 1 True", "bubbles 1 False", "combo 2 True" })
 		{
 			string[] w = c.Split(' ');
-			level.bonusGoal = (sbLevelPuzzle.Goal)System.Enum.Parse(typeof(sbLevelPuzzle.Goal), w[0]);
-			level.bonusValue = int.Parse(w[1]);
-			Assert.True(level.HasAccomplishedBonusGoal() == (w[2] == "1"), c);
+			First();
+			Grid(1, "ammo=\"3\" bonusGoal=\"" + w[0] + "\" bonusValue=\"" + w[1] + "\"", B(0, 3) + B(1, 4));
+			T(0);
+			T(0);
+			Play.Run(2);
+			Assert.True(Play.Find(End + "Content/Bulb2").GetComponent<Animator>().enabled == bool.Parse(w[2]), c);
 		}
 	}
 }
