@@ -112,15 +112,8 @@ public static class Host
 		refusal = null;
 		sbPopup[] popups = UnityEngine.Object.FindObjectsOfType<sbPopup>();
 		Transform top = popups.Length > 0 ? popups[popups.Length - 1].transform : null;
-		GameObject go = null;
-		foreach (Transform t in top == null ? new Transform[0] : top.GetComponentsInChildren<Transform>())
-		{
-			if (go == null && ("/" + PathOf(t)).EndsWith("/" + path.TrimStart('/')))
-			{
-				go = t.gameObject;
-			}
-		}
-		go = go ?? GameObject.Find(path);
+		Transform inTop = top == null ? null : Array.Find(top.GetComponentsInChildren<Transform>(), t => ("/" + PathOf(t)).EndsWith("/" + path.TrimStart('/')));
+		GameObject go = inTop != null ? inTop.gameObject : GameObject.Find(path);
 		if (NativeBridge.openAlert != null)
 		{
 			refusal = "the alert covers the screen: " + NativeBridge.openAlert;
