@@ -78,7 +78,7 @@ public class sbBoss : sbCell
 			
         	// Each chunk gets an equal share of the template width, e.g. width 200 and 10 hit
         	// points gives 20 per chunk.
-        	float hpSize = template.GetComponent<UISprite>().width / sbLevelBoss.Instance.maxBossHitPoints;
+        	float hpSize = (float)template.GetComponent<UISprite>().width / sbLevelBoss.Instance.maxBossHitPoints;
         	
         	float templateWidth = (1f / sbLevelBoss.Instance.maxBossHitPoints);
         	float templateLocalScaleX = template.transform.localScale.x * templateWidth*boss.hpBarScaleOffset;

@@ -5,9 +5,9 @@ using System;
 public class sbBubbleEditor : sbBubble
 {
 	/// <summary>
-	/// Static field shared by all editor creatures, so it always points to the last one created.
+	/// This creature's icons (the BubbleEditor child).
 	/// </summary>
-	private static GameObject bubble;
+	private GameObject bubble;
 	
     public static new sbCell Create(GameObject parent, XmlAttributeCollection cellParams)
     {
@@ -27,13 +27,13 @@ public class sbBubbleEditor : sbBubble
         editorBubble.bubbleType = bubbleType;
         editorBubble.bubbleSize = bubbleSize;
 
-		bubble = ((GameObject)NGUITools.AddChild(editorBubble.gameObject, (GameObject)Resources.Load("Game/BubbleEditor")));
+		editorBubble.bubble = ((GameObject)NGUITools.AddChild(editorBubble.gameObject, (GameObject)Resources.Load("Game/BubbleEditor")));
 
      	editorBubble.gameObject.AddComponent<BoxCollider>().size = new Vector3(128, 128, 1);
-        editorBubble.bubbleParts = bubble.GetComponent<sbBubbleParts>();
+        editorBubble.bubbleParts = editorBubble.bubble.GetComponent<sbBubbleParts>();
         sbBubbleColor.UpdateColor(editorBubble);
 
-        bubble.transform.localScale = new Vector3(100f, 100f, 1f);
+        editorBubble.bubble.transform.localScale = new Vector3(100f, 100f, 1f);
         if (bubbleType == BubbleType.bubbleTarget)
         {
             NGUITools.AddChild(editorBubble.gameObject, (GameObject)Resources.Load("Game/Target"));

@@ -27,6 +27,7 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 	public static event Action graphRequestCompletedEvent;
 	public static event Action preLoginRequest;
     private bool _forceLogin;
+    private bool _userIdRetried;
 
 	public List<sbFacebookFriend> GetClientFriendList()
 	{
@@ -78,10 +79,10 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 	{
 		if (error != null)
 		{
-			// Retries only while the session is valid. Each failure sends a new request, with no
-			// limit on the number of retries.
-			if (FacebookLoginButton != null && FacebookCombo.isSessionValid())
+			// Retries once, and only while the session is valid.
+			if (FacebookLoginButton != null && FacebookCombo.isSessionValid() && !_userIdRetried)
 			{
+				_userIdRetried = true;
 				FacebookLoginButton.RefreshButtonVisual(FacebookCombo.isSessionValid());
 				FacebookLoginButton.RefreshLoadingCircle();
 				
@@ -492,8 +493,8 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 
 	private void convertLisToStringAndSaveData()
 	{
-		// The JSON is built by hand with no escaping, so a quote or backslash in a name would
-		// break the saved text. extractDropFriendData parses this same shape.
+		// The JSON is built by hand; a name's backslashes and quotes are escaped so the saved text
+		// stays valid. extractDropFriendData parses this same shape.
 		string listToStringArray = "{\"data\": [";
 
 		for(int i =0; i < bufferClientFriendListThatAreLoggedIn.Count; i++)
@@ -502,7 +503,7 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 				listToStringArray += ",";
 			}
 			listToStringArray +=  "{\"id\": \"" + bufferClientFriendListThatAreLoggedIn[i].id +
-								"\", \"name\": \"" + bufferClientFriendListThatAreLoggedIn[i].name +
+								"\", \"name\": \"" + bufferClientFriendListThatAreLoggedIn[i].name.Replace("\\", "\\\\").Replace("\"", "\\\"") +
                                 "\", \"profilePicURL\": \"" + bufferClientFriendListThatAreLoggedIn[i].profilePicURL +
                                 "\", \"timesHelped\": \"" + bufferClientFriendListThatAreLoggedIn[i].timesHelped +
 								"\", \"timesAsHelper\": \"" + bufferClientFriendListThatAreLoggedIn[i].timesAsHelper +
@@ -643,6 +644,7 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 			object dummyObject;
 			List<object> friendData = new List<object> ();
 			if (dict.TryGetValue ("friends", out dummyObject)) {	
+				clientFriendList.Clear ();
 				friendData = (List<object>)((Dictionary<string, object>)dummyObject) ["data"];
 				if (friendData.Count > 0) {
 					for (int i = 0; i < friendData.Count; i++) {

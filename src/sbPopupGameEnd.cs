@@ -110,8 +110,9 @@ public class sbPopupGameEnd : sbPopup {
 				coinsGained.gameObject.SetActive (true);
 				coinsGained.GetComponent<sbLabelUpdater>().Set(coinsGained, 0, _coinsGained, 2, "N0");
 			}
-			// The editor's play mode earns no tokens, so it lights no bulbs.
-			if (sbLevel.Instance.levelType != sbLevel.LevelType.editorPreview) {
+			// The editor's play mode earns no tokens, so it lights no bulbs; survival lights them
+			// when its score count-up ends (HandleSurvivalEndGamePopupEffects).
+			if (sbLevel.Instance.levelType != sbLevel.LevelType.editorPreview && (sbLevel.Instance is sbLevelBoss || !(sbLevel.Instance is sbLevelSurvival))) {
 				//animate light bulbs
 				StartCoroutine("UpdateLightBulbs");
 			}

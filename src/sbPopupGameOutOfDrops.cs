@@ -194,7 +194,13 @@ public class sbPopupGameOutOfDrops : sbPopup {
 		}
 	}
 	
+	/// <summary>
+	/// Brings the popup back from replay to the countdown, as Start shows it with products loaded.
+	/// </summary>
 	private void OnProductListReceived() {
+		IAPWarningLabel.gameObject.SetActive (true);
+		continueText.gameObject.SetActive (true);
+		buttonReplay.SetActive (false);
 		buttonContinue.SetActive (true);
 		continuePrice.text = StoreManager.products ["moreDrops"].price;
 		InvokeRepeating ("UpdateContinue", 0.5f, 1.0f);	

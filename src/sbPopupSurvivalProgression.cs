@@ -70,7 +70,7 @@ public class sbPopupSurvivalProgression : sbPopup
 				}
 				else if (level.levelType == sbLevel.LevelType.boss)
 				{
-					_nodes[i].transform.FindChild("Done").gameObject.SetActive(true);
+					_nodes[i].transform.FindChild("Done_Boss").gameObject.SetActive(true);
 					_nodes[i].GetComponent<Animator>().SetTrigger("Appear_Boss");
 				}
 			}

@@ -44,9 +44,9 @@ public class FacebookTests
 	}
 
 	// A saved helper, helped the given hours ago.
-	static string F(string id, double hoursAgo, int asHelper)
+	static string F(string id, double hoursAgo, int asHelper, string name = null)
 	{
-		return "{\"id\": \"" + id + "\", \"name\": \"" + id + "\", \"profilePicURL\": \"\", \"timesHelped\": \"0\", \"timesAsHelper\": \"" + asHelper
+		return "{\"id\": \"" + id + "\", \"name\": \"" + (name ?? id) + "\", \"profilePicURL\": \"\", \"timesHelped\": \"0\", \"timesAsHelper\": \"" + asHelper
 			+ "\", \"timeOfHelp\": \"" + DateTime.Now.AddHours(-hoursAgo) + "\", \"lastInviteTime\": \"" + default(DateTime) + "\"}";
 	}
 
@@ -137,5 +137,14 @@ public class FacebookTests
 		Assert.Single(Regex.Matches(saved, "fakeSoniaID\""));
 		Assert.Contains("\"timesAsHelper\": \"1\"", saved);
 		Assert.Equal("1", Count());
+	}
+
+	[Fact]
+	public void HelperNameWithAQuoteKeptAcrossLaunches()
+	{
+		ToWorlds("{\"data\": [" + F("fakeZeeID", 25, 0, "Zee \\\"Z\\\"") + "]}");
+		Relaunch();
+		Assert.Equal("2", Count());
+		Assert.Contains("\"name\": \"Zee \\\"Z\\\"\"", sbGameData.Instance.userDropFriends);
 	}
 }

@@ -60,6 +60,9 @@ public class SurvivalBossTests
 		Assert.Equal("11", Text(End + "Content/Coins"));
 		Assert.Equal(coins + 11, sbGameData.Instance.userCoins);
 		Assert.Equal(2, sbGameData.Instance.GetLevelTokens(1, 2));
+		// The bulbs light once, when the score count-up ends: one speedlines effect.
+		Play.Run(2);
+		Assert.Single(Play.Find(End).GetComponentsInChildren<Transform>().Where(t => t.name == "FX-endGameMenuSpeedlines(Clone)"));
 	}
 
 	[Fact]
@@ -68,11 +71,13 @@ public class SurvivalBossTests
 		Load(4);
 		sbLevelBoss level = sbLevelBoss.Instance;
 		Assert.Equal(Color.yellow, Band());
-		// Three drops reach the boss: 3 of 6 hit points left.
-		Play.Tap(B + "12");
+		// Three drops reach the boss: 3 of 6 hit points left; the progression popup marks stage 1 a boss stage.
+		UICamera.Tap(Play.Find(B + "12"));
+		Play.Run(2.5f);
+		Play.Find("Camera/Game/HUD(Clone)/PopupSurvivalProgression(Clone)/Content/PopupSurvivalIcon(Clone)/Done_Boss");
 		Assert.Equal(3, level.bossHitPoints);
 		Assert.Equal(new Color(1, 165 / 255f, 0), Band());
-		Play.Run(2);
+		Play.Run(2.5f);
 		// Stage 2: two hits, 1 left; the boss eats cell 9; the last stage comes again.
 		Play.Tap(B + "7");
 		Assert.Equal(1, level.bossHitPoints);
