@@ -62,7 +62,7 @@ public class SurvivalBossTests
 		Assert.Equal(2, sbGameData.Instance.GetLevelTokens(1, 2));
 		// The bulbs light once, when the score count-up ends: one speedlines effect.
 		Play.Run(2);
-		Assert.Single(Play.Find(End).GetComponentsInChildren<Transform>().Where(t => t.name == "FX-endGameMenuSpeedlines(Clone)"));
+		Assert.Single(Play.Find(End).GetComponentsInChildren<Transform>(), t => t.name == "FX-endGameMenuSpeedlines(Clone)");
 	}
 
 	[Fact]
