@@ -150,7 +150,7 @@ public class sbBoss : sbCell
 		// the boss.
 		if (sbLevelBoss.Instance.bossHitPoints > 0)
 		{
-			NGUITools.PlaySound( SingletonMonoBehaviour<sbSoundManager>.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.BOSS_HIT) );
+			NGUITools.PlaySound( sbSoundManager.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.BOSS_HIT) );
 			sbLevelBoss.Instance.bossHitPoints --;
 			HasBossReceivedDamage = true;
 			animator.SetTrigger("receiveDamage");
@@ -171,7 +171,7 @@ public class sbBoss : sbCell
 	
 	private void HandleBossDeath()
 	{
-		NGUITools.PlaySound( SingletonMonoBehaviour<sbSoundManager>.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.SPLASH) );
+		NGUITools.PlaySound( sbSoundManager.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.SPLASH) );
         sbGameData.Instance.statsMonsterBurst++;
 		sbLevelBoss.Instance.HandleBossDeath();
 	}

@@ -185,12 +185,12 @@ public class sbBubble : sbCell
 				}
 				else
 				{
-					NGUITools.PlaySound( SingletonMonoBehaviour<sbSoundManager>.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.SPLASH) );
+					NGUITools.PlaySound( sbSoundManager.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.SPLASH) );
 				}
 			}
 			else
 			{
-				NGUITools.PlaySound( SingletonMonoBehaviour<sbSoundManager>.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.SPLASH) );
+				NGUITools.PlaySound( sbSoundManager.Instance.GetRandomAudioClipFromGroup(sbSoundManager.SoundGroup.SPLASH) );
 			}
             bubbleSize = 0;
             switch (bubbleType)

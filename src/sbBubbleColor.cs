@@ -18,7 +18,7 @@ public class sbBubbleColor : SingletonMonoBehaviour<sbBubbleColor>
 	
         SetBubbleColor(bubble);
 
-		if( SingletonMonoBehaviour<sbLevel>.Instance is sbLevelEditor)
+		if( sbLevel.Instance is sbLevelEditor)
 		{
             foreach (SpriteRenderer part in bubble.bubbleParts.parts)
             {
@@ -31,7 +31,7 @@ public class sbBubbleColor : SingletonMonoBehaviour<sbBubbleColor>
 	        if (bubble.bubbleType == sbBubble.BubbleType.bubbleNormal || bubble.bubbleType == sbBubble.BubbleType.bubbleTarget)
 	        {
 		
-				foreach(PartColor partColor in SingletonMonoBehaviour<sbBubbleColor>.Instance.partColors)
+				foreach(PartColor partColor in sbBubbleColor.Instance.partColors)
 				{
 					// Parts with no entry for the current world keep their present colour.
 					if(partColor.worldColors.Length <= worldId) continue; 
@@ -57,14 +57,14 @@ public class sbBubbleColor : SingletonMonoBehaviour<sbBubbleColor>
 			}
 	        else if (bubble.bubbleType == sbBubble.BubbleType.bubbleMulti)
 	        {
-				foreach(PartColor partColor in SingletonMonoBehaviour<sbBubbleColor>.Instance.partColors)
+				foreach(PartColor partColor in sbBubbleColor.Instance.partColors)
 				{
 					bubble.bubbleParts.parts[(int)partColor.bodyPart].color = partColor.multiColor;
 				}
 	        }
 	        else if (bubble.bubbleType == sbBubble.BubbleType.bubbleDouble)
 	        {
-				foreach(PartColor partColor in SingletonMonoBehaviour<sbBubbleColor>.Instance.partColors)
+				foreach(PartColor partColor in sbBubbleColor.Instance.partColors)
 				{
 					bubble.bubbleParts.parts[(int)partColor.bodyPart].color = partColor.doubleColor;
 				}
@@ -84,14 +84,14 @@ public class sbBubbleColor : SingletonMonoBehaviour<sbBubbleColor>
             case sbBubble.BubbleType.bubbleNormal:
             case sbBubble.BubbleType.bubbleTarget:
 				
-				bubble.bubbleColor = SingletonMonoBehaviour<sbBubbleColor>.Instance.partColors[0].worldColors[worldId].color[0];
+				bubble.bubbleColor = sbBubbleColor.Instance.partColors[0].worldColors[worldId].color[0];
 				
                 break;
             case sbBubble.BubbleType.bubbleDouble:
-                bubble.bubbleColor = SingletonMonoBehaviour<sbBubbleColor>.Instance.partColors[0].doubleColor;
+                bubble.bubbleColor = sbBubbleColor.Instance.partColors[0].doubleColor;
                 break;
             case sbBubble.BubbleType.bubbleMulti:
-                bubble.bubbleColor = SingletonMonoBehaviour<sbBubbleColor>.Instance.partColors[0].multiColor;
+                bubble.bubbleColor = sbBubbleColor.Instance.partColors[0].multiColor;
                 break;
         }
     }

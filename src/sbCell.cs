@@ -29,7 +29,7 @@ public class sbCell : MonoBehaviour
     public virtual void Update()
     {
 		// clickedCellId makes a held press trigger each cell only once; releasing resets it to -1.
-		if (SingletonMonoBehaviour<sbLevel>.Instance.IsPressed() && clickedCellId != id)
+		if (sbLevel.Instance.IsPressed() && clickedCellId != id)
         {
             Ray ray = UICamera.mainCamera.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
@@ -37,10 +37,10 @@ public class sbCell : MonoBehaviour
 			if (GetComponent<Collider>().Raycast(ray, out hit, 100f))
 			{
 				clickedCellId = id;
-				SingletonMonoBehaviour<sbLevel>.Instance.OnCellClicked(this);
+				sbLevel.Instance.OnCellClicked(this);
 			}
         }
-		else if (!SingletonMonoBehaviour<sbLevel>.Instance.IsPressed())
+		else if (!sbLevel.Instance.IsPressed())
 		{
 			clickedCellId = -1;
 		}
@@ -57,7 +57,7 @@ public class sbCell : MonoBehaviour
                 cell = sbCell.Create(parent, type);
                 break;
             case Type.bubble:
-				if (SingletonMonoBehaviour<sbLevel>.Instance is sbLevelEditor)
+				if (sbLevel.Instance is sbLevelEditor)
 				{
                 	cell = sbBubbleEditor.Create(parent, cellParams);
 				}
@@ -92,7 +92,7 @@ public class sbCell : MonoBehaviour
 			cell.hitCollider = boundary.GetComponent<BoxCollider2D>();
 		}
 
-		if ( SingletonMonoBehaviour<sbLevel>.Instance is sbLevelEditor)
+		if ( sbLevel.Instance is sbLevelEditor)
 		{
 			cell.gameObject.AddComponent<BoxCollider>().size = new Vector3(128, 128, 1);
 		}		

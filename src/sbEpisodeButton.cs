@@ -74,11 +74,11 @@ public class sbEpisodeButton : MonoBehaviour
     {
         // Taps during a load are ignored entirely, with no sound, so a second tap cannot start a
         // second load.
-        if (!SingletonMonoBehaviour<sbMainController>.Instance.isLoading)
+        if (!sbMainController.Instance.isLoading)
 		{
 	        if (_isUnlocked)
 	        {
-	            NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Positive_voice"));
+	            NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Positive_voice"));
 	
 	            sbGameData.Instance.currentWorldId = worldId;
 	            // World 0 skips the level map and starts its first level directly; other worlds
@@ -89,7 +89,7 @@ public class sbEpisodeButton : MonoBehaviour
 	                _isLaunchingWorld = true;
 					// _isLaunchingWorld is set before the load so FixedUpdate grows the button
 					// while the next menu comes in.
-					SingletonMonoBehaviour<sbMainController>.Instance.LoadMenu("MenuLevelSelection", true);
+					sbMainController.Instance.LoadMenu("MenuLevelSelection", true);
 	            }
 	            else
 	            {
@@ -97,7 +97,7 @@ public class sbEpisodeButton : MonoBehaviour
 	                // The level name is a string because other levels take theirs from the level
 	                // XML "id" attribute.
 	                sbGameData.Instance.currentLevelName = "1";
-	                SingletonMonoBehaviour<sbMainController>.Instance.LoadLevel();
+	                sbMainController.Instance.LoadLevel();
 					// The tracking event is sent after LoadLevel, once the current level fields
 					// have been set.
 					sbTracking.SendLevelStartEvent();
@@ -105,7 +105,7 @@ public class sbEpisodeButton : MonoBehaviour
 	        }
 	        else
 	        {
-	            NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Negative_voice"));
+	            NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Negative_voice"));
 	        }
 		}
     }

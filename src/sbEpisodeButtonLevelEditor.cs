@@ -45,15 +45,15 @@ public class sbEpisodeButtonLevelEditor : sbEpisodeButton
     /// </summary>
     override public void OnClick()
     {
-        if (!SingletonMonoBehaviour<sbMainController>.Instance.isLoading)
+        if (!sbMainController.Instance.isLoading)
         {
             if (sbGameData.Instance.isEditorUnlocked)
             {
-                SingletonMonoBehaviour<sbMainController>.Instance.ShowLevelEditorPopup();
+                sbMainController.Instance.ShowLevelEditorPopup();
             }
             else
             {
-                NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Negative_voice"));
+                NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Negative_voice"));
             }
         }
     }
@@ -64,7 +64,7 @@ public class sbEpisodeButtonLevelEditor : sbEpisodeButton
         if (sbGameData.Instance.userCoins < sbGameData.editorPrice)
         {
             // Not enough coins
-            SingletonMonoBehaviour<sbMainController>.Instance.OpenStorePopup(null);
+            sbMainController.Instance.OpenStorePopup(null);
         }
         else
         {

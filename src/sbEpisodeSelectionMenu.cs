@@ -87,8 +87,8 @@ public class sbEpisodeSelectionMenu : MonoBehaviour
         // height of about 4.10.
         transform.FindChild("Vignette").localScale = new Vector3(Screen.width * 1050f / 256f / Screen.height, 10.5f / 2.56f);
 
-        SingletonMonoBehaviour<sbSoundManager>.Instance.PlayMusic("menu", true);
-		SingletonMonoBehaviour<sbMainController>.Instance.selectedObject = gameObject;
+        sbSoundManager.Instance.PlayMusic("menu", true);
+		sbMainController.Instance.selectedObject = gameObject;
 	}
 
     void Update()
@@ -97,7 +97,7 @@ public class sbEpisodeSelectionMenu : MonoBehaviour
         if (_centerOnChild.centeredObject != _centeredObject)
         {
             _centeredObject = _centerOnChild.centeredObject;
-            NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Caroussel_move"));
+            NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Caroussel_move"));
         }
     }
 
@@ -138,8 +138,8 @@ public class sbEpisodeSelectionMenu : MonoBehaviour
     void OnBack()
     {
         _buttonsPanel.GetComponent<UIScrollView>().enabled = false;
-        NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Negative_voice"));
-        SingletonMonoBehaviour<sbMainController>.Instance.LoadMenu("MenuMain", true);
+        NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Negative_voice"));
+        sbMainController.Instance.LoadMenu("MenuMain", true);
     }
 
     void OnBackPressed()

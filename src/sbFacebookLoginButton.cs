@@ -18,7 +18,7 @@ public class sbFacebookLoginButton : MonoBehaviour
     
     void Start()
     {
-        SingletonMonoBehaviour<sbFacebookManager>.Instance.FacebookLoginButton = this;
+        sbFacebookManager.Instance.FacebookLoginButton = this;
         // Users who are not old enough get every Facebook element hidden, and no fetch is made.
         if (sbGameData.Instance.isUserOldEnough())
         {
@@ -48,7 +48,7 @@ public class sbFacebookLoginButton : MonoBehaviour
                 Debug.Log("GetUsersFacebookProfilePic: C");
                 // The picture is downloaded only when no copy is saved on the device; otherwise
                 // the saved copy is loaded.
-                if (!SingletonMonoBehaviour<sbFacebookManager>.Instance.doesFriendHaveSavedImage(sbGameData.Instance.userFacebookId))
+                if (!sbFacebookManager.Instance.doesFriendHaveSavedImage(sbGameData.Instance.userFacebookId))
                 {
                     Debug.Log("GetUsersFacebookProfilePic: D");
                     Facebook.instance.fetchProfileImageForUserId(sbGameData.Instance.userFacebookId, completionTexture);
@@ -60,7 +60,7 @@ public class sbFacebookLoginButton : MonoBehaviour
                 {
                     Debug.Log("GetUsersFacebookProfilePic: E");
                     //we have the file, load it from the user's phone
-                    userProfilePic.mainTexture = SingletonMonoBehaviour<sbFacebookManager>.Instance.GetSavedFacebookImageFromDevice(sbGameData.Instance.userFacebookId);
+                    userProfilePic.mainTexture = sbFacebookManager.Instance.GetSavedFacebookImageFromDevice(sbGameData.Instance.userFacebookId);
                     RemoveLoadingCircle();
                     RefreshButtonVisual(true);
                 }
@@ -69,7 +69,7 @@ public class sbFacebookLoginButton : MonoBehaviour
             {
                 Debug.Log("GetUsersFacebookProfilePic: F");
                 //we don't have their ID retrieved yet, go fetch it
-                Facebook.instance.graphRequest("me?fields=id", HTTPVerb.GET, SingletonMonoBehaviour<sbFacebookManager>.Instance.complitionHandlerForUserId);
+                Facebook.instance.graphRequest("me?fields=id", HTTPVerb.GET, sbFacebookManager.Instance.complitionHandlerForUserId);
             }
         }
         else
@@ -101,7 +101,7 @@ public class sbFacebookLoginButton : MonoBehaviour
         userProfilePic.mainTexture = tex;
 
         //save the tex
-        SingletonMonoBehaviour<sbFacebookManager>.Instance.SaveFacebookImageToDevice(tex, sbGameData.Instance.userFacebookId);
+        sbFacebookManager.Instance.SaveFacebookImageToDevice(tex, sbGameData.Instance.userFacebookId);
         RefreshButtonVisual(true);
 
         //close the loading icon

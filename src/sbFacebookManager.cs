@@ -218,7 +218,7 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 
         // Refreshes visibility when the age gate answers, because UpdateVisibleFriendsList depends
         // on isUserOldEnough.
-        SingletonMonoBehaviour<sbMainController>.Instance.onAgeGateCallBack += UpdateVisibleFriendsList;
+        sbMainController.Instance.onAgeGateCallBack += UpdateVisibleFriendsList;
 	}
 
 
@@ -235,9 +235,9 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 
         // The controller may already be destroyed during teardown, so unsubscribe only if it still
         // exists.
-        if (SingletonMonoBehaviour<sbMainController>.Instance != null)
+        if (sbMainController.Instance != null)
         {
-            SingletonMonoBehaviour<sbMainController>.Instance.onAgeGateCallBack -= UpdateVisibleFriendsList;
+            sbMainController.Instance.onAgeGateCallBack -= UpdateVisibleFriendsList;
         }
 	}
 
@@ -456,7 +456,7 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 			int wildTries = 0;
 			int chosenOne = 0;			
 	
-			int countFriends = SingletonMonoBehaviour<sbFacebookManager>.Instance.visibleFriendListThatAreLoggedIn.Count;
+			int countFriends = visibleFriendListThatAreLoggedIn.Count;
 			
 			int result = 0;			
 			DateTime rightNow = DateTime.Now;
@@ -476,7 +476,7 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 				if (result> 0)
 				{
 					// Overwrites the whole struct, so the "???" id is replaced and the loop stops.
-					currentlySelectedHelper	= SingletonMonoBehaviour<sbFacebookManager>.Instance.visibleFriendListThatAreLoggedIn[chosenOne];
+					currentlySelectedHelper	= visibleFriendListThatAreLoggedIn[chosenOne];
 				}
 			}
 		}

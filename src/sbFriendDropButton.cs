@@ -40,7 +40,7 @@ public class sbFriendDropButton : SingletonMonoBehaviour<sbFriendDropButton>
 	#region Delegate Triggered Logic
 	public void refreshDropButtonData()
 	{
-		dropCount.text = SingletonMonoBehaviour<sbFacebookManager>.Instance.countAvailableDropFriends().ToString();
+		dropCount.text = sbFacebookManager.Instance.countAvailableDropFriends().ToString();
 	}
 	#endregion
 }

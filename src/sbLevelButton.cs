@@ -108,7 +108,7 @@ public class sbLevelButton : MonoBehaviour
 	void HandleLevelButtonFX()
 	{
 		NGUITools.AddChild(gameObject, Resources.Load<GameObject>("Game/FX-Cloud"));
-		NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("PWR_Poof"));
+		NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("PWR_Poof"));
 		string levelType = levelNode.Attributes.GetNamedItem("type").Value;
 		if (levelType == "survival")
 		{
@@ -136,16 +136,16 @@ public class sbLevelButton : MonoBehaviour
 	void OnClick()
 	{
 		// A locked level or a tap during loading gives only the negative sound.
-		if (!_isLocked && !SingletonMonoBehaviour<sbMainController>.Instance.isLoading)
+		if (!_isLocked && !sbMainController.Instance.isLoading)
 		{
 			sbGameData.Instance.currentLevelId = levelId;
 			sbGameData.Instance.currentLevelName = levelName.text;
-			NGUITools.AddChild(SingletonMonoBehaviour<sbMainController>.Instance.gameObject, Resources.Load<GameObject>("Popups/PopupGameIntro"));
-			NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Positive_voice"));
+			NGUITools.AddChild(sbMainController.Instance.gameObject, Resources.Load<GameObject>("Popups/PopupGameIntro"));
+			NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Positive_voice"));
 		}
 		else
 		{
-			NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Negative_voice"));
+			NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Negative_voice"));
 		}
 	}
 	

@@ -49,19 +49,19 @@ public class sbLevelSelectionMenu : MonoBehaviour
         NGUITools.AddChild(gameObject, (GameObject)Resources.Load("Prefabs/FriendsDropListButton"));
         transform.FindChild("Vignette").localScale = new Vector3(Screen.width * 1050f / 256f / Screen.height, 10.5f / 2.56f);
 
-        SingletonMonoBehaviour<sbSoundManager>.Instance.PlayMusic("menu", true);
+        sbSoundManager.Instance.PlayMusic("menu", true);
         CheckForGadgetTutorial();
-		SingletonMonoBehaviour<sbMainController>.Instance.selectedObject = gameObject;
+		sbMainController.Instance.selectedObject = gameObject;
 	}
     void OnEnable()
     {
-        SingletonMonoBehaviour<sbMainController>.Instance.onLoadLevel += OnLevelLoad;
+        sbMainController.Instance.onLoadLevel += OnLevelLoad;
     }
 	void OnBack()
 	{
         dragPanelContents.enabled = false;
-		NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Negative_voice"));
-		SingletonMonoBehaviour<sbMainController>.Instance.LoadMenu("MenuWorldSelection", true);
+		NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Negative_voice"));
+		sbMainController.Instance.LoadMenu("MenuWorldSelection", true);
 	}
 
     void OnBackPressed()
@@ -75,7 +75,7 @@ public class sbLevelSelectionMenu : MonoBehaviour
 		// level.
 		sbGameData.Instance.lastLevelCompleted = -1;
         sbGameData.Instance.SetLevelSelectionOffset(sbGameData.Instance.currentWorldId, _world.transform.localPosition.x);
-        SingletonMonoBehaviour<sbMainController>.Instance.onLoadLevel -= OnLevelLoad;
+        sbMainController.Instance.onLoadLevel -= OnLevelLoad;
     }
 
 	void OnDragFinished()

@@ -308,7 +308,7 @@ public class sbMainController : SingletonMonoBehaviour<sbMainController>
         }
 
 		sbDrop.Init();
-		SingletonMonoBehaviour<sbSoundManager>.Instance.PlayMusic("world" + sbGameData.Instance.currentWorldId, true);
+		sbSoundManager.Instance.PlayMusic("world" + sbGameData.Instance.currentWorldId, true);
 	}
 
     public void LoadBlitz()
@@ -341,7 +341,7 @@ public class sbMainController : SingletonMonoBehaviour<sbMainController>
 		NGUITools.AddChild(_currentObject, Resources.Load("Game/HUD-Editor") as GameObject);
 		NGUITools.AddChild(_currentObject, Resources.Load("Game/ColorManager") as GameObject);
 		NGUITools.AddChild(_currentObject, Resources.Load("Game/LevelEditor") as GameObject);
-		SingletonMonoBehaviour<sbSoundManager>.Instance.PlayMusic("menu", true);
+		sbSoundManager.Instance.PlayMusic("menu", true);
 	}
 	
 	public void ShowLevelEditorPopup ()
@@ -421,7 +421,7 @@ public class sbMainController : SingletonMonoBehaviour<sbMainController>
         sbLevelEditorPlayMode.Instance.LoadFromXml(levelNode);
 
         sbDrop.Init();
-        SingletonMonoBehaviour<sbSoundManager>.Instance.PlayMusic("world0", true);
+        sbSoundManager.Instance.PlayMusic("world0", true);
     }
 
     public void LoadSavedTextAsset(string fileName)
@@ -588,9 +588,9 @@ public class sbMainController : SingletonMonoBehaviour<sbMainController>
             NativeBridge.ClearNotifications();
 
             // Pause the game if it cursently running
-            if (isLoading == false && SingletonMonoBehaviour<sbHUDController>.Instance != null && SingletonMonoBehaviour<sbHUDController>.Instance.isPaused == false)
+            if (isLoading == false && sbHUDController.Instance != null && sbHUDController.Instance.isPaused == false)
             {
-			    SingletonMonoBehaviour<sbHUDController>.Instance.OnPauseButtonPressed();
+			    sbHUDController.Instance.OnPauseButtonPressed();
             }
 
             // Set notifications if the drop bank is low

@@ -7,16 +7,16 @@ public class sbMenuMain : MonoBehaviour
 {
 	void Start()
 	{
-		SingletonMonoBehaviour<sbSoundManager>.Instance.PlayMusic("menu", true);
+		sbSoundManager.Instance.PlayMusic("menu", true);
 	}
 
 	void OnPlay()
 	{
-		SingletonMonoBehaviour<sbMainController>.Instance.LoadMenu("MenuWorldSelection", true);
+		sbMainController.Instance.LoadMenu("MenuWorldSelection", true);
 	}
 
 	void OnStore()
 	{
-		SingletonMonoBehaviour<sbMainController>.Instance.OpenStorePopup(null);
+		sbMainController.Instance.OpenStorePopup(null);
 	}
 }

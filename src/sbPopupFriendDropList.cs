@@ -15,7 +15,7 @@ public class sbPopupFriendDropList : sbPopup
 	protected override void Start()
 	{
 		base.Start();
-		for (int i = 0; i < SingletonMonoBehaviour<sbFacebookManager>.Instance.visibleFriendListThatAreLoggedIn.Count; i++)
+		for (int i = 0; i < sbFacebookManager.Instance.visibleFriendListThatAreLoggedIn.Count; i++)
 		{
 			GameObject item = NGUITools.AddChild(_content, itemTemplate);
 			item.name = "Helper" + i;
@@ -27,7 +27,7 @@ public class sbPopupFriendDropList : sbPopup
 
 	void Refresh()
 	{
-		sbFacebookManager manager = SingletonMonoBehaviour<sbFacebookManager>.Instance;
+		sbFacebookManager manager = sbFacebookManager.Instance;
 		for (int i = 0; i < manager.visibleFriendListThatAreLoggedIn.Count; i++)
 		{
 			sbFacebookFriend friend = manager.visibleFriendListThatAreLoggedIn[i];
@@ -48,14 +48,14 @@ public class sbPopupFriendDropList : sbPopup
 
 	void OnAsk()
 	{
-		sbFacebookManager manager = SingletonMonoBehaviour<sbFacebookManager>.Instance;
+		sbFacebookManager manager = sbFacebookManager.Instance;
 		manager.generateNewSelectedFriend();
 		if (manager.currentlySelectedHelper.id != "???")
 		{
 			sbGameData.Instance.UpdateDropBank(dropsPerHelp, false);
 			manager.currentlySelectedHelperIsUsed();
 			sbFriendDropButton.Instance.refreshDropButtonData();
-			NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Positive_voice"));
+			NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Positive_voice"));
 			Refresh();
 		}
 	}

@@ -41,13 +41,13 @@ public class sbPopupGadgets : sbPopup
 		int cost = sbGadget.gadgets[type].cost;
 		if (sbGameData.Instance.userCoins < cost)
 		{
-			SingletonMonoBehaviour<sbMainController>.Instance.OpenStorePopup(null);
+			sbMainController.Instance.OpenStorePopup(null);
 		}
 		else
 		{
 			sbGameData.Instance.UpdateCoins(-cost);
 			sbGameData.Instance.UpdateGadgetCount(type, 1);
-			NGUITools.PlaySound(SingletonMonoBehaviour<sbSoundManager>.Instance.GetAudioClip("Select_Positive_voice"));
+			NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Positive_voice"));
 			Refresh();
 		}
 	}

@@ -8,7 +8,7 @@ public class sbPopupInviteFriends : sbPopup
 {
 	void OnSend()
 	{
-		SingletonMonoBehaviour<sbFacebookManager>.Instance.OnSendInvites();
+		sbFacebookManager.Instance.OnSendInvites();
 		OnClose();
 	}
 }
