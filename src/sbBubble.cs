@@ -67,7 +67,7 @@ public class sbBubble : sbCell
         bubbleGO.transform.localPosition = new Vector3(0, -20, 0);
         bubble.animator = bubbleGO.GetComponent<Animator>();
 
-        bubble.gameObject.AddComponent<BoxCollider>().size = new Vector3(128, 128, 1);
+        bubble.gameObject.AddComponent<BoxCollider>().size = new Vector3(sbLevel.cellSize, sbLevel.cellSize, 1);
         bubble.bubbleParts = bubble.animator.GetComponent<sbBubbleParts>();
         sbBubbleColor.UpdateColor(bubble);
 
@@ -152,7 +152,7 @@ public class sbBubble : sbCell
 	public void IncreaseBubbleSize(int incSize = 1)
 	{
 		// Growing stops at size 4; one more step bursts the creature and resets its size to 0.
-		if(bubbleSize + incSize <= 4)
+		if(bubbleSize + incSize <= maxBubbleDrops)
         {
             bubbleSize += incSize;
             NGUITools.PlaySound( sbSoundManager.Instance.GetAudioClip("Monster_Touch_or_Hit_Grow") );

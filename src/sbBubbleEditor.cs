@@ -29,7 +29,7 @@ public class sbBubbleEditor : sbBubble
 
 		editorBubble.bubble = ((GameObject)NGUITools.AddChild(editorBubble.gameObject, (GameObject)Resources.Load("Game/BubbleEditor")));
 
-     	editorBubble.gameObject.AddComponent<BoxCollider>().size = new Vector3(128, 128, 1);
+     	editorBubble.gameObject.AddComponent<BoxCollider>().size = new Vector3(sbLevel.cellSize, sbLevel.cellSize, 1);
         editorBubble.bubbleParts = editorBubble.bubble.GetComponent<sbBubbleParts>();
         sbBubbleColor.UpdateColor(editorBubble);
 

@@ -94,7 +94,7 @@ public class sbCell : MonoBehaviour
 
 		if ( sbLevel.Instance is sbLevelEditor)
 		{
-			cell.gameObject.AddComponent<BoxCollider>().size = new Vector3(128, 128, 1);
+			cell.gameObject.AddComponent<BoxCollider>().size = new Vector3(sbLevel.cellSize, sbLevel.cellSize, 1);
 		}		
 		
 		cell.UpdateSprite();	

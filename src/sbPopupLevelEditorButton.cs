@@ -88,7 +88,7 @@ public class sbPopupLevelEditorButton : MonoBehaviour
 	/// </summary>
 	public void RefreshState()
 	{
-		if (_index == -99)
+		if (_index == sbPopupLevelEditor.FAKE_ID_FOR_CREATE_LEVEL_ITEM)
 		{
 			CreateDescription.gameObject.SetActive(true);
 			DescriptionComplete1.gameObject.SetActive(false);

@@ -28,11 +28,11 @@ public class sbPopupSurvivalProgression : sbPopup
 		_currentLevelId = currentStageId;
 		levelName.text = string.Format(Localization.instance.Get("adventure_level"), sbGameData.Instance.currentWorldId + 1, sbGameData.Instance.currentLevelName);
 		_nodes = new GameObject[levelAmount];
-		Vector3 localPosition = new Vector3(-200f, -60f);
+		Vector3 localPosition = new Vector3(startPosX, startPosY);
 		// Spacing between nodes; 5 nodes gives 400 / 4 = 100 units. One node divides by zero.
 		float num = 400f / (float)(levelAmount - 1);
 		// Up to 6 nodes keep full scale; 12 nodes scale to 6 / 12 = 0.5.
-		float num2 = 6f / Mathf.Max(levelAmount, 6f);
+		float num2 = standardNodeAmount / Mathf.Max(levelAmount, standardNodeAmount);
 		for (int i = 0; i < levelAmount; i++)
 		{
 			_nodes[i] = NGUITools.AddChild(_content, Resources.Load<GameObject>("Popups/PopupSurvivalIcon"));
@@ -78,7 +78,7 @@ public class sbPopupSurvivalProgression : sbPopup
 		UISprite uISprite = NGUITools.AddSprite(_content, atlas, "levelPath");
 		uISprite.pivot = UIWidget.Pivot.Left;
 		uISprite.MakePixelPerfect();
-		uISprite.transform.localPosition = new Vector3(-200f, -60f);
+		uISprite.transform.localPosition = new Vector3(startPosX, startPosY);
 		uISprite.transform.localScale = new Vector3(1f, num2);
 		uISprite.width = 400;
 		uISprite.depth = 4;
