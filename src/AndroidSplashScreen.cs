@@ -14,13 +14,13 @@ public class AndroidSplashScreen : MonoBehaviour
 
 	private void Start()
 	{
-		float num = (float)Screen.width / (float)Screen.height;
+		float aspectRatio = (float)Screen.width / (float)Screen.height;
 		for (int i = 0; i < ratios.Length - 1; i++)
 		{
 			// A screen is picked below the midpoint between neighbours; 1.55 is under (1.5 + 1.6)
 			// / 2 = 1.55? No, so it falls to the next slot.
-			float num2 = (ratios[i] + ratios[i + 1]) / 2f;
-			if (num < num2)
+			float midpoint = (ratios[i] + ratios[i + 1]) / 2f;
+			if (aspectRatio < midpoint)
 			{
 				base.guiTexture.texture = Resources.Load<Texture>("SplashScreen/" + screens[i]);
 				break;

@@ -96,10 +96,10 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 			// A successful "me?fields=id" result is taken to be a JSON object. The id is saved,
 			// then the profile picture is fetched only while the session is still valid.
 			Dictionary<string, object> dict = (Dictionary<string, object>)result; 
-			object dummyObject;
-			if (dict.TryGetValue("id", out dummyObject))
+			object value;
+			if (dict.TryGetValue("id", out value))
 			{	
-				sbGameData.Instance.UpdateSavedUsersFacebookId( (string)dummyObject );
+				sbGameData.Instance.UpdateSavedUsersFacebookId( (string)value );
 
 				if (FacebookLoginButton != null && FacebookCombo.isSessionValid())
 				{
@@ -404,9 +404,9 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 	{
 		// When no friend matches, Find returns default(sbFacebookFriend), so an id of null means
 		// "not found". An entry whose stored id is null would also read as missing.
-		sbFacebookFriend careFullReponsibleFriend = bufferClientFriendListThatAreLoggedIn.Find (_ff => _ff.id == friendID);
+		sbFacebookFriend dropFriend = bufferClientFriendListThatAreLoggedIn.Find (_ff => _ff.id == friendID);
 		
-		if (careFullReponsibleFriend.id != null)
+		if (dropFriend.id != null)
 		{
 			return true;
 		}
@@ -526,11 +526,11 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 		{
             Dictionary<string, object> dict = MiniJSON.Json.Deserialize(loadString) as Dictionary<string, object>;
 
-            object dummyObject;
+            object value;
             List<object> friendData = new List<object>();
-            if (dict.TryGetValue("data", out dummyObject))
+            if (dict.TryGetValue("data", out value))
             {	
-                friendData = (List<object>)dummyObject;
+                friendData = (List<object>)value;
                 if (friendData.Count > 0)
                 {
                     for(int i =0; i < friendData.Count; i++)
@@ -575,11 +575,11 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 
         Dictionary<string, object> dict = MiniJSON.Json.Deserialize(jsonFakeFriends) as Dictionary<string, object>;
 
-        object dummyObject;
+        object value;
         List<object> friendData = new List<object>();
-        if (dict.TryGetValue("data", out dummyObject))
+        if (dict.TryGetValue("data", out value))
         {	
-            friendData = (List<object>)dummyObject;
+            friendData = (List<object>)value;
             if (friendData.Count > 0)
             {
                 for(int i =0; i < friendData.Count; i++)
@@ -641,11 +641,11 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
         {
 			Dictionary<string, object> dict = (Dictionary<string, object>) result;
 
-			object dummyObject;
+			object value;
 			List<object> friendData = new List<object> ();
-			if (dict.TryGetValue ("friends", out dummyObject)) {	
+			if (dict.TryGetValue ("friends", out value)) {	
 				clientFriendList.Clear ();
-				friendData = (List<object>)((Dictionary<string, object>)dummyObject) ["data"];
+				friendData = (List<object>)((Dictionary<string, object>)value) ["data"];
 				if (friendData.Count > 0) {
 					for (int i = 0; i < friendData.Count; i++) {
 						sbFacebookFriend tempFriend = new sbFacebookFriend ();
@@ -658,7 +658,7 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 						tempFriend.profilePicURL = "http://graph.facebook.com/" + (string)friendBuffer ["id"] + "/picture?type=large";
 
 						//Return only friends with the app
-						if (friendBuffer.TryGetValue ("installed", out dummyObject) && !findADropFriend ((string) friendBuffer ["id"])) {
+						if (friendBuffer.TryGetValue ("installed", out value) && !findADropFriend ((string) friendBuffer ["id"])) {
 								bufferClientFriendListThatAreLoggedIn.Add (tempFriend);
 						}	else {
 							clientFriendList.Add (tempFriend);

@@ -37,10 +37,10 @@ public class sbPopupLevelEditor : sbPopup {
         
 		//instantiate the child levels
 		GameObject levelButtonsPrefab = Resources.Load("Popups/PopupLevelEditorButton") as GameObject;
-        GameObject montageButton = NGUITools.AddChild(levelGrid.gameObject, levelButtonsPrefab);
+        GameObject createButton = NGUITools.AddChild(levelGrid.gameObject, levelButtonsPrefab);
         // Falls back to the create item when no map matches the current map index.
-        GameObject levelToCenterOn= montageButton; // we will make it point to the current level
-        montageButton.GetComponent<sbPopupLevelEditorButton>().Load (sbPopupLevelEditor.FAKE_ID_FOR_CREATE_LEVEL_ITEM) ;
+        GameObject levelToCenterOn= createButton; // we will make it point to the current level
+        createButton.GetComponent<sbPopupLevelEditorButton>().Load (sbPopupLevelEditor.FAKE_ID_FOR_CREATE_LEVEL_ITEM) ;
         
         for(int i = 0; i < sbEditorData.Instance.GetMapCount() ; i ++)
         {

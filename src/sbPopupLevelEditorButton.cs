@@ -58,17 +58,17 @@ public class sbPopupLevelEditorButton : MonoBehaviour
 		_index = index;
 		if (_index >= 0)
 		{
-			int editorMapIdByIndex = sbEditorData.Instance.GetEditorMapIdByIndex(_index);
-			DescriptionComplete1.text = string.Format(Localization.instance.Get("editor_tank_size"), sbEditorData.Instance.GetTankAmmoById(editorMapIdByIndex));
-			DescriptionComplete2.text = string.Format(Localization.instance.Get("editor_best_score"), sbEditorData.Instance.GetBestScoreById(editorMapIdByIndex));
+			int mapId = sbEditorData.Instance.GetEditorMapIdByIndex(_index);
+			DescriptionComplete1.text = string.Format(Localization.instance.Get("editor_tank_size"), sbEditorData.Instance.GetTankAmmoById(mapId));
+			DescriptionComplete2.text = string.Format(Localization.instance.Get("editor_best_score"), sbEditorData.Instance.GetBestScoreById(mapId));
 			DescriptionIncomplete1.text = Localization.instance.Get("editor_incomplete_message");
 			DescriptionIncomplete2.text = Localization.instance.Get("editor_win_to_complete");
 			// Remembers whether the default icon stands in for a screenshot, so RefreshState can
 			// keep showing the right one later without reloading the texture.
-			if (sbEditorData.Instance.DoesLevelScreenShotExistById(editorMapIdByIndex))
+			if (sbEditorData.Instance.DoesLevelScreenShotExistById(mapId))
 			{
 				screenShot.gameObject.SetActive(true);
-				screenShot.mainTexture = sbEditorData.Instance.GetLevelScreenShotById(editorMapIdByIndex);
+				screenShot.mainTexture = sbEditorData.Instance.GetLevelScreenShotById(mapId);
 				defaultEditorIcon.gameObject.SetActive(false);
 				isIconDefaultImage = false;
 			}

@@ -55,10 +55,10 @@ public class sbPopupRefillDropBank : sbPopup
 			NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Positive_voice"));
 			// A game intro popup hidden under the same parent is shown again on success, failure
 			// and close.
-			Transform transform = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
-			if (transform != null)
+			Transform gameIntroPopup = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
+			if (gameIntroPopup != null)
 			{
-				transform.gameObject.SetActive(true);
+				gameIntroPopup.gameObject.SetActive(true);
 			}
 			// The popup is destroyed only on success for this product; other product ids are
 			// ignored.
@@ -76,10 +76,10 @@ public class sbPopupRefillDropBank : sbPopup
 			_content.SetActive(true);
 			loading.SetActive(false);
 			_makingPurchase = false;
-			Transform transform = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
-			if (transform != null)
+			Transform gameIntroPopup = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
+			if (gameIntroPopup != null)
 			{
-				transform.gameObject.SetActive(true);
+				gameIntroPopup.gameObject.SetActive(true);
 			}
 		}
 	}
@@ -87,10 +87,10 @@ public class sbPopupRefillDropBank : sbPopup
 	public override void OnClose()
 	{
 		base.OnClose();
-		Transform transform = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
-		if (transform != null)
+		Transform gameIntroPopup = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
+		if (gameIntroPopup != null)
 		{
-			transform.gameObject.SetActive(true);
+			gameIntroPopup.gameObject.SetActive(true);
 		}
 	}
 

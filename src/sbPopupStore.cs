@@ -85,28 +85,28 @@ public class sbPopupStore : sbPopup
 	{
 		// Products are looked up as "coinPack1".."coinPackN", one per entry in
 		// sbGameData.coinPacks; a missing key throws before any button is made.
-		GameObject original = Resources.Load<GameObject>("Popups/PopupStoreButton");
-		int num = sbGameData.coinPacks.Length;
-		StoreManager.StoreProduct[] array = new StoreManager.StoreProduct[num];
-		for (int i = 0; i < num; i++)
+		GameObject buttonPrefab = Resources.Load<GameObject>("Popups/PopupStoreButton");
+		int packCount = sbGameData.coinPacks.Length;
+		StoreManager.StoreProduct[] packs = new StoreManager.StoreProduct[packCount];
+		for (int i = 0; i < packCount; i++)
 		{
-			array[i] = StoreManager.products["coinPack" + (i + 1)];
+			packs[i] = StoreManager.products["coinPack" + (i + 1)];
 		}
-		for (int j = 0; j < num; j++)
+		for (int j = 0; j < packCount; j++)
 		{
-			sbPopupStoreButton component = NGUITools.AddChild(coinPacks.gameObject, original).GetComponent<sbPopupStoreButton>();
-			component.id = array[j].id;
-			component.coinIcon.spriteName = array[j].id;
-			component.coinIcon.MakePixelPerfect();
-			component.nameKey = Localization.instance.Get(array[j].id + "_name");
-			component.coinValue = sbGameData.coinPacks[j];
-			component.title.text = sbGameData.coinPacks[j].ToString("N0");
-			sbTools.AddCoinsIcon(component.title, UIWidget.Pivot.Center);
-			component.popupStore = this;
+			sbPopupStoreButton button = NGUITools.AddChild(coinPacks.gameObject, buttonPrefab).GetComponent<sbPopupStoreButton>();
+			button.id = packs[j].id;
+			button.coinIcon.spriteName = packs[j].id;
+			button.coinIcon.MakePixelPerfect();
+			button.nameKey = Localization.instance.Get(packs[j].id + "_name");
+			button.coinValue = sbGameData.coinPacks[j];
+			button.title.text = sbGameData.coinPacks[j].ToString("N0");
+			sbTools.AddCoinsIcon(button.title, UIWidget.Pivot.Center);
+			button.popupStore = this;
 			// A null price leaves the button's price unchanged.
-			if (array[j].price != null)
+			if (packs[j].price != null)
 			{
-				component.price = array[j].price;
+				button.price = packs[j].price;
 			}
 		}
 		// Reposition must run before Recenter so the grid has its layout when the centred child is
@@ -138,8 +138,8 @@ public class sbPopupStore : sbPopup
 	public void OnPurchaseClicked()
 	{
 		// Relies on Update having recorded a centred pack; before that _centeredObject is null.
-		sbPopupStoreButton component = _centeredObject.gameObject.GetComponent<sbPopupStoreButton>();
-		component.OnClick();
+		sbPopupStoreButton centeredButton = _centeredObject.gameObject.GetComponent<sbPopupStoreButton>();
+		centeredButton.OnClick();
 	}
 
 	public void StartTransaction()

@@ -30,13 +30,13 @@ public class sbPopupSurvivalProgression : sbPopup
 		_nodes = new GameObject[levelAmount];
 		Vector3 localPosition = new Vector3(startPosX, startPosY);
 		// Spacing between nodes; 5 nodes gives 400 / 4 = 100 units. One node divides by zero.
-		float num = 400f / (float)(levelAmount - 1);
+		float nodeSpacing = 400f / (float)(levelAmount - 1);
 		// Up to 6 nodes keep full scale; 12 nodes scale to 6 / 12 = 0.5.
-		float num2 = standardNodeAmount / Mathf.Max(levelAmount, standardNodeAmount);
+		float nodeScale = standardNodeAmount / Mathf.Max(levelAmount, standardNodeAmount);
 		for (int i = 0; i < levelAmount; i++)
 		{
 			_nodes[i] = NGUITools.AddChild(_content, Resources.Load<GameObject>("Popups/PopupSurvivalIcon"));
-			_nodes[i].transform.localScale = new Vector3(num2, num2);
+			_nodes[i].transform.localScale = new Vector3(nodeScale, nodeScale);
 			_nodes[i].transform.localPosition = localPosition;
 			if (level.levelType == sbLevel.LevelType.adventure)
 			{
@@ -46,7 +46,7 @@ public class sbPopupSurvivalProgression : sbPopup
 			{
 				_nodes[i].transform.Find("Glow").gameObject.GetComponent<UISprite>().color = bossGlowColor;
 			}
-			localPosition.x += num;
+			localPosition.x += nodeSpacing;
 			// Earlier stages are shown done with their animation off; the current one plays its
 			// appear trigger.
 			if (i < _currentLevelId)
@@ -75,13 +75,13 @@ public class sbPopupSurvivalProgression : sbPopup
 				}
 			}
 		}
-		UISprite uISprite = NGUITools.AddSprite(_content, atlas, "levelPath");
-		uISprite.pivot = UIWidget.Pivot.Left;
-		uISprite.MakePixelPerfect();
-		uISprite.transform.localPosition = new Vector3(startPosX, startPosY);
-		uISprite.transform.localScale = new Vector3(1f, num2);
-		uISprite.width = 400;
-		uISprite.depth = 4;
+		UISprite path = NGUITools.AddSprite(_content, atlas, "levelPath");
+		path.pivot = UIWidget.Pivot.Left;
+		path.MakePixelPerfect();
+		path.transform.localPosition = new Vector3(startPosX, startPosY);
+		path.transform.localScale = new Vector3(1f, nodeScale);
+		path.width = 400;
+		path.depth = 4;
 		NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Level_Number"));
 	}
 
@@ -103,10 +103,10 @@ public class sbPopupSurvivalProgression : sbPopup
 	protected override void Start()
 	{
 		base.Start();
-		Animator component = GetComponent<Animator>();
-		if ((bool)component)
+		Animator animator = GetComponent<Animator>();
+		if ((bool)animator)
 		{
-			component.SetBool("IsProgressionPopup", true);
+			animator.SetBool("IsProgressionPopup", true);
 		}
 	}
 
