@@ -8,13 +8,13 @@ public class AndroidSplashScreen : MonoBehaviour
 	/// Aspect ratios in ascending order; the last entry is a high cap so the final midpoint still
 	/// catches wide screens.
 	/// </summary>
-	private static readonly float[] ratios = new float[6] { 1.3333334f, 1.5f, 1.6f, 1.6666666f, 1.7777778f, 10f };
+	private static readonly float[] ratios = new float[] { 1.3333334f, 1.5f, 1.6f, 1.6666666f, 1.7777778f, 10f };
 
-	private static readonly string[] screens = new string[5] { "CNLoaders_1920x1280", "CNLoaders_1920x1280", "CNLoaders_1280x800", "CNLoaders_800x480", "CNLoaders_1280x720" };
+	private static readonly string[] screens = new string[] { "CNLoaders_1920x1280", "CNLoaders_1920x1280", "CNLoaders_1280x800", "CNLoaders_800x480", "CNLoaders_1280x720" };
 
 	private void Start()
 	{
-		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		float aspectRatio = (float)Screen.width / Screen.height;
 		for (int i = 0; i < ratios.Length - 1; i++)
 		{
 			// A screen is picked below the midpoint between neighbours; 1.55 is under (1.5 + 1.6)
@@ -22,7 +22,7 @@ public class AndroidSplashScreen : MonoBehaviour
 			float midpoint = (ratios[i] + ratios[i + 1]) / 2f;
 			if (aspectRatio < midpoint)
 			{
-				base.guiTexture.texture = Resources.Load<Texture>("SplashScreen/" + screens[i]);
+				guiTexture.texture = Resources.Load<Texture>("SplashScreen/" + screens[i]);
 				break;
 			}
 		}

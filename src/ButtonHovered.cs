@@ -32,7 +32,7 @@ public class ButtonHovered : MonoBehaviour
 			}
 			else
 			{
-				base.transform.parent.SendMessageUpwards(functionName, UICamera.hoveredObject, SendMessageOptions.DontRequireReceiver);
+				transform.parent.SendMessageUpwards(functionName, UICamera.hoveredObject, SendMessageOptions.DontRequireReceiver);
 			}
 			_previousObject = UICamera.hoveredObject;
 		}
@@ -49,7 +49,7 @@ public class ButtonHovered : MonoBehaviour
 			}
 			else
 			{
-				base.transform.parent.SendMessageUpwards(functionName, UICamera.hoveredObject, SendMessageOptions.DontRequireReceiver);
+				transform.parent.SendMessageUpwards(functionName, UICamera.hoveredObject, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

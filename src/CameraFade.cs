@@ -31,16 +31,16 @@ public class CameraFade : SingletonMonoBehaviour<CameraFade>
 
 	public void Fade(bool isFadeIn, float fadeDuration)
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		// A zero or negative duration sets the final colour at once and avoids dividing by zero.
 		if (fadeDuration <= 0f)
 		{
 			isFading = false;
-			_texture.color = ((!isFadeIn) ? fadeOutColor : faceInColor);
+			_texture.color = isFadeIn ? faceInColor : fadeOutColor;
 			return;
 		}
 		isFading = true;
-		_targetColor = ((!isFadeIn) ? fadeOutColor : faceInColor);
+		_targetColor = isFadeIn ? faceInColor : fadeOutColor;
 		// Alpha change per second; fading from 0 to 1 over 0.5 s gives 2 per second.
 		_deltaAlpha = (_targetColor.a - _texture.color.a) / fadeDuration;
 	}
@@ -58,7 +58,7 @@ public class CameraFade : SingletonMonoBehaviour<CameraFade>
 			isFading = false;
 			_texture.color = faceInColor;
 			// The object is turned off after a fade in so the clear sprite stops updating.
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 		else if (_deltaAlpha >= 0f && _texture.color.a >= 1f)
 		{

@@ -59,14 +59,14 @@ public class sbBoss : sbCell
 		sbBoss boss = (sbBoss)LoadPrefab<sbBoss>(parent, Type.boss);
 		boss.bossType = bossType;
 
-		boss.animator = ((GameObject)NGUITools.AddChild(boss.gameObject, (GameObject)Resources.Load("Game/BossWorld1"))).GetComponent<Animator>();
+		boss.animator = NGUITools.AddChild(boss.gameObject, (GameObject)Resources.Load("Game/BossWorld1")).GetComponent<Animator>();
 		boss.animator.transform.localPosition = new Vector3(0, -20, 0);
 		boss.animator.speed = 0;
 		boss.bossColoredParts = boss.animator.GetComponent<sbBubbleParts>();
 		boss.hitCollider = boss.animator.GetComponent<Collider2D>();
 		boss.animator.transform.localPosition = _bossOffset;
 		
-		boss._hpBar = ((GameObject)NGUITools.AddChild(boss.gameObject, (GameObject)Resources.Load("Game/BossHPBar")));
+		boss._hpBar = NGUITools.AddChild(boss.gameObject, (GameObject)Resources.Load("Game/BossHPBar"));
 		boss._hpBar.transform.localPosition = new Vector3(hpBarOffsetX, hpBarOffsetY);
 		
 
@@ -80,8 +80,8 @@ public class sbBoss : sbCell
         	// points gives 20 per chunk.
         	float hpSize = (float)template.GetComponent<UISprite>().width / sbLevelBoss.Instance.maxBossHitPoints;
         	
-        	float templateWidth = (1f / sbLevelBoss.Instance.maxBossHitPoints);
-        	float templateLocalScaleX = template.transform.localScale.x * templateWidth*boss.hpBarScaleOffset;
+        	float chunkScale = (1f / sbLevelBoss.Instance.maxBossHitPoints);
+        	float templateLocalScaleX = template.transform.localScale.x * chunkScale*boss.hpBarScaleOffset;
         	
         	Vector3 newScale = new Vector3(templateLocalScaleX, template.transform.localScale.y);
         	
@@ -155,7 +155,7 @@ public class sbBoss : sbCell
 			HasBossReceivedDamage = true;
 			animator.SetTrigger("receiveDamage");
 			// BossHP is passed to the animator as a 0..1 fraction of the maximum.
-			animator.SetFloat("BossHP", (float)sbLevelBoss.Instance.bossHitPoints/(float)sbLevelBoss.Instance.maxBossHitPoints);
+			animator.SetFloat("BossHP", (float)sbLevelBoss.Instance.bossHitPoints/sbLevelBoss.Instance.maxBossHitPoints);
 			UpdateColor();
 			UpdateBossHPBar();
 	
@@ -197,9 +197,9 @@ public class sbBoss : sbCell
     private void UpdateColor()
     {
         // Yellow above 75% health, orange from 25% to 75%, red below 25%.
-        float n = (float)sbLevelBoss.Instance.bossHitPoints / (float)sbLevelBoss.Instance.maxBossHitPoints;
+        float n = (float)sbLevelBoss.Instance.bossHitPoints / sbLevelBoss.Instance.maxBossHitPoints;
 
-        Color c; c = new Color();
+        Color c = new Color();
         if (n > 0.75f)
         {
             c = Color.yellow;

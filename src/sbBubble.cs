@@ -62,7 +62,7 @@ public class sbBubble : sbCell
         bubble.bubbleSize = bubbleSize;
 
         
-        GameObject bubbleGO = ((GameObject)NGUITools.AddChild(bubble.gameObject, (GameObject)Resources.Load("Game/Bubble")));
+        GameObject bubbleGO = NGUITools.AddChild(bubble.gameObject, (GameObject)Resources.Load("Game/Bubble"));
         bubbleGO.transform.localScale = new Vector3(100f, 100f, 1f);
         bubbleGO.transform.localPosition = new Vector3(0, -20, 0);
         bubble.animator = bubbleGO.GetComponent<Animator>();

@@ -27,7 +27,7 @@ public class sbBubbleEditor : sbBubble
         editorBubble.bubbleType = bubbleType;
         editorBubble.bubbleSize = bubbleSize;
 
-		editorBubble.bubble = ((GameObject)NGUITools.AddChild(editorBubble.gameObject, (GameObject)Resources.Load("Game/BubbleEditor")));
+		editorBubble.bubble = NGUITools.AddChild(editorBubble.gameObject, (GameObject)Resources.Load("Game/BubbleEditor"));
 
      	editorBubble.gameObject.AddComponent<BoxCollider>().size = new Vector3(sbLevel.cellSize, sbLevel.cellSize, 1);
         editorBubble.bubbleParts = editorBubble.bubble.GetComponent<sbBubbleParts>();

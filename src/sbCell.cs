@@ -88,7 +88,7 @@ public class sbCell : MonoBehaviour
 		sbCell cell = LoadPrefab<sbCell>(parent, cellType);
 		if (cellType == Type.boundary)
 		{
-			GameObject boundary = ((GameObject)NGUITools.AddChild(cell.gameObject, (GameObject)Resources.Load("Game/Boundary")));
+			GameObject boundary = NGUITools.AddChild(cell.gameObject, (GameObject)Resources.Load("Game/Boundary"));
 			cell.hitCollider = boundary.GetComponent<BoxCollider2D>();
 		}
 
@@ -106,9 +106,9 @@ public class sbCell : MonoBehaviour
     /// </summary>
     protected static sbCell LoadPrefab<T>(GameObject parent, Type cellType) where T : sbCell
     {
-        GameObject cellPrefab = (GameObject)NGUITools.AddChild(parent, (GameObject)Resources.Load("Game/Cell"));
+        GameObject cellPrefab = NGUITools.AddChild(parent, (GameObject)Resources.Load("Game/Cell"));
 
-        sbCell cell = (sbCell)cellPrefab.AddComponent<T>();
+        sbCell cell = cellPrefab.AddComponent<T>();
         cell.type = cellType;
 
         cell.background = cellPrefab.transform.FindChild("Background").GetComponent<SpriteRenderer>();

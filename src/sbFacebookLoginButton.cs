@@ -81,7 +81,7 @@ public class sbFacebookLoginButton : MonoBehaviour
 
     public void RefreshButtonVisual(bool value)
     {
-        UI2DSprite buttonsBackground = facebookButton.gameObject.GetComponent<UI2DSprite>();
+        UI2DSprite buttonsBackground = facebookButton.GetComponent<UI2DSprite>();
         if (value)
         {
             // Index 1 is the signed-in look and index 0 the signed-out look, so the list needs at

@@ -512,7 +512,7 @@ public class sbFacebookManager : SingletonMonoBehaviour<sbFacebookManager>
 								"\"}";
 		}
 		listToStringArray += "]}";
-		sbGameData.Instance.UpdateSavedDropFriendData(listToStringArray.ToString());
+		sbGameData.Instance.UpdateSavedDropFriendData(listToStringArray);
 	}
 
 	private void extractDropFriendData()

@@ -74,7 +74,7 @@ public class sbPopupGameOutOfDrops : sbPopup {
 		// Trigger lose game animation
 		Animator anim = this.GetComponent<Animator>();
 		if(anim) {
-			this.gameObject.GetComponent<Animator>().SetTrigger("TriggerLose");
+			anim.SetTrigger("TriggerLose");
 		}
 
 		// Deal with display elements

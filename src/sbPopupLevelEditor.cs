@@ -60,9 +60,9 @@ public class sbPopupLevelEditor : sbPopup {
         gridObject.GetComponent<UIScrollView>().MoveRelative(new Vector3(sbEditorData.Instance.GetLevelSelectionOffset(), 0 ));
 
 		//center grid on current level
-        if ((levelToCenterOn.GetComponent("sbPopupLevelEditorButton") as sbPopupLevelEditorButton) != null )
+        if (levelToCenterOn.GetComponent<sbPopupLevelEditorButton>() != null )
         {
-            sbPopupLevelEditorButton buttonScript = levelToCenterOn.GetComponent("sbPopupLevelEditorButton") as sbPopupLevelEditorButton;
+            sbPopupLevelEditorButton buttonScript = levelToCenterOn.GetComponent<sbPopupLevelEditorButton>();
             if (buttonScript.getLevelIndex() == FAKE_ID_FOR_CREATE_LEVEL_ITEM)
                 _title.text = Localization.instance.Get("editor_title");
             else
@@ -87,11 +87,11 @@ public class sbPopupLevelEditor : sbPopup {
 		//update buttons based on content in grid
 		if(centerOnChild.centeredObject != null) {
 			GameObject centeredLevel = centerOnChild.centeredObject;
-			if((centeredLevel.GetComponent("sbPopupLevelEditorButton") as sbPopupLevelEditorButton) != null) {
+			if(centeredLevel.GetComponent<sbPopupLevelEditorButton>() != null) {
 				// The title and index change only when the centered item changes. RefreshState
 				// still runs every frame.
 				if(centerOnChild.centeredObject != _centeredObject) {
-                    sbPopupLevelEditorButton buttonScript = centeredLevel.GetComponent("sbPopupLevelEditorButton") as sbPopupLevelEditorButton;
+                    sbPopupLevelEditorButton buttonScript = centeredLevel.GetComponent<sbPopupLevelEditorButton>();
                     
                     if (buttonScript.getLevelIndex() == FAKE_ID_FOR_CREATE_LEVEL_ITEM)
                         _title.text = Localization.instance.Get("editor_title");

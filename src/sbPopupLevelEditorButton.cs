@@ -109,8 +109,8 @@ public class sbPopupLevelEditorButton : MonoBehaviour
 			levelItemBackground.gameObject.SetActive(true);
 			// Shows the screenshot or the default icon, never both, following the choice made in
 			// Load.
-			screenShot.gameObject.SetActive(true && !isIconDefaultImage);
-			defaultEditorIcon.gameObject.SetActive(true && isIconDefaultImage);
+			screenShot.gameObject.SetActive(!isIconDefaultImage);
+			defaultEditorIcon.gameObject.SetActive(isIconDefaultImage);
 		}
 		else if (sbEditorData.Instance.HasLevelBeenTestedByIndex(_index))
 		{
@@ -120,8 +120,8 @@ public class sbPopupLevelEditorButton : MonoBehaviour
 			DescriptionIncomplete1.gameObject.SetActive(false);
 			DescriptionIncomplete2.gameObject.SetActive(false);
 			levelItemBackground.gameObject.SetActive(true);
-			screenShot.gameObject.SetActive(true && !isIconDefaultImage);
-			defaultEditorIcon.gameObject.SetActive(true && isIconDefaultImage);
+			screenShot.gameObject.SetActive(!isIconDefaultImage);
+			defaultEditorIcon.gameObject.SetActive(isIconDefaultImage);
 		}
 	}
 }

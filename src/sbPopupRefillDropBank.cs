@@ -55,14 +55,14 @@ public class sbPopupRefillDropBank : sbPopup
 			NGUITools.PlaySound(sbSoundManager.Instance.GetAudioClip("Select_Positive_voice"));
 			// A game intro popup hidden under the same parent is shown again on success, failure
 			// and close.
-			Transform gameIntroPopup = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
+			Transform gameIntroPopup = transform.parent.Find("PopupGameIntro(Clone)");
 			if (gameIntroPopup != null)
 			{
 				gameIntroPopup.gameObject.SetActive(true);
 			}
 			// The popup is destroyed only on success for this product; other product ids are
 			// ignored.
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
@@ -76,7 +76,7 @@ public class sbPopupRefillDropBank : sbPopup
 			_content.SetActive(true);
 			loading.SetActive(false);
 			_makingPurchase = false;
-			Transform gameIntroPopup = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
+			Transform gameIntroPopup = transform.parent.Find("PopupGameIntro(Clone)");
 			if (gameIntroPopup != null)
 			{
 				gameIntroPopup.gameObject.SetActive(true);
@@ -87,7 +87,7 @@ public class sbPopupRefillDropBank : sbPopup
 	public override void OnClose()
 	{
 		base.OnClose();
-		Transform gameIntroPopup = base.gameObject.transform.parent.Find("PopupGameIntro(Clone)");
+		Transform gameIntroPopup = transform.parent.Find("PopupGameIntro(Clone)");
 		if (gameIntroPopup != null)
 		{
 			gameIntroPopup.gameObject.SetActive(true);

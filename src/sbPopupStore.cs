@@ -65,14 +65,13 @@ public class sbPopupStore : sbPopup
 		if (centerOnChild.centeredObject != null)
 		{
 			GameObject centeredObject = centerOnChild.centeredObject;
-			sbPopupStoreButton storeButton = centeredObject.GetComponent("sbPopupStoreButton") as sbPopupStoreButton;
+			sbPopupStoreButton storeButton = centeredObject.GetComponent<sbPopupStoreButton>();
 			if (storeButton != null)
 			{
 				if (centerOnChild.centeredObject != _centeredObject)
 				{
-					sbPopupStoreButton centeredButton = centeredObject.GetComponent("sbPopupStoreButton") as sbPopupStoreButton;
-					_currentName = centeredButton.nameKey;
-					_currentPrice = centeredButton.price;
+					_currentName = storeButton.nameKey;
+					_currentPrice = storeButton.price;
 					_centeredObject = centerOnChild.centeredObject;
 				}
 				_title.text = _currentName;
@@ -138,7 +137,7 @@ public class sbPopupStore : sbPopup
 	public void OnPurchaseClicked()
 	{
 		// Relies on Update having recorded a centred pack; before that _centeredObject is null.
-		sbPopupStoreButton centeredButton = _centeredObject.gameObject.GetComponent<sbPopupStoreButton>();
+		sbPopupStoreButton centeredButton = _centeredObject.GetComponent<sbPopupStoreButton>();
 		centeredButton.OnClick();
 	}
 

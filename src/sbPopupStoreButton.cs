@@ -22,7 +22,7 @@ public class sbPopupStoreButton : MonoBehaviour
 	private void OnPress(bool isDown)
 	{
 		// Shrinks to 90% while pressed and goes back to full size on release.
-		base.transform.localScale = ((!isDown) ? Vector3.one : (Vector3.one * 0.9f));
+		transform.localScale = isDown ? Vector3.one * 0.9f : Vector3.one;
 	}
 
 	public void OnClick()

@@ -30,7 +30,7 @@ public class sbPopupSurvivalProgression : sbPopup
 		_nodes = new GameObject[levelAmount];
 		Vector3 localPosition = new Vector3(startPosX, startPosY);
 		// Spacing between nodes; 5 nodes gives 400 / 4 = 100 units. One node divides by zero.
-		float nodeSpacing = 400f / (float)(levelAmount - 1);
+		float nodeSpacing = 400f / (levelAmount - 1);
 		// Up to 6 nodes keep full scale; 12 nodes scale to 6 / 12 = 0.5.
 		float nodeScale = standardNodeAmount / Mathf.Max(levelAmount, standardNodeAmount);
 		for (int i = 0; i < levelAmount; i++)
@@ -96,15 +96,15 @@ public class sbPopupSurvivalProgression : sbPopup
 	public void Remove()
 	{
 		sbMainController.Instance.selectedObject = _prevReceiver;
-		base.gameObject.SetActive(false);
-		Object.Destroy(base.gameObject);
+		gameObject.SetActive(false);
+		Destroy(gameObject);
 	}
 
 	protected override void Start()
 	{
 		base.Start();
 		Animator animator = GetComponent<Animator>();
-		if ((bool)animator)
+		if (animator)
 		{
 			animator.SetBool("IsProgressionPopup", true);
 		}
