@@ -17,8 +17,8 @@ public class AndroidSplashScreen : MonoBehaviour
 		float aspectRatio = (float)Screen.width / Screen.height;
 		for (int i = 0; i < ratios.Length - 1; i++)
 		{
-			// A screen is picked below the midpoint between neighbours; 1.55 is under (1.5 + 1.6)
-			// / 2 = 1.55? No, so it falls to the next slot.
+			// A screen is picked below the midpoint between neighbours; 1.55 is not under
+			// (1.5 + 1.6) / 2 = 1.55, so it falls to the next slot.
 			float midpoint = (ratios[i] + ratios[i + 1]) / 2f;
 			if (aspectRatio < midpoint)
 			{

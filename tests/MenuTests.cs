@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 4 to 7: world selection, the level editor's button, level selection, level intro.
+// World selection, the level editor's button, level selection, level intro.
 public class MenuTests
 {
 	const string W = "Camera/MenuWorldSelection(Clone)/", M = "Camera/MenuLevelSelection(Clone)/";

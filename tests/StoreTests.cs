@@ -1,4 +1,4 @@
-// The coin store (job 14), the refill popup (job 15) and sbMainController's paid purchases.
+// The coin store, the refill popup and sbMainController's paid purchases.
 using UnityEngine;
 using Xunit;
 

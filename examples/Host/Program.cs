@@ -1,4 +1,4 @@
-// The console host: plays Unity's and the phone's part (DESIGN.md "Host"). It builds scene 0 and
+// The console host: plays Unity's and the phone's part. It builds scene 0 and
 // scene 1, steps frames, wires standard input to the stand-ins' touch, key, pause, alert and music
 // calls, passing on only the touches a finger could make, and prints the screen as text after each command.
 using System;
