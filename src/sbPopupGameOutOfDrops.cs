@@ -218,11 +218,15 @@ public class sbPopupGameOutOfDrops : sbPopup {
 	/// from reacting.
 	/// </summary>
 	private void OnEnable() {
+		StoreManager.productListReceivedEvent += OnProductListReceived;
+		StoreManager.productListFailedEvent += OnProductListFailed;
 		StoreManager.purchaseSuccessfulEvent += OnPurchaseSuccesful;
 		StoreManager.purchaseFailedEvent += OnPurchaseFailed;
 	}
 	
 	private void OnDisable() {
+		StoreManager.productListReceivedEvent -= OnProductListReceived;
+		StoreManager.productListFailedEvent -= OnProductListFailed;
 		StoreManager.purchaseSuccessfulEvent -= OnPurchaseSuccesful;
 		StoreManager.purchaseFailedEvent -= OnPurchaseFailed;
 	}

@@ -118,7 +118,16 @@ public class PuzzleTests
 		Play.Run(3);
 		T(11);
 		T(25);
-		T(25);
+		// No product list yet: Replay at once, then Continue and its countdown when the list arrives.
+		StoreManager.areProductsLoaded = false;
+		UICamera.Tap(L.cells[25].gameObject);
+		for (int i = 0; i < 300 && GameObject.Find(Out + "Title") == null; i++) Engine.Step();
+		Engine.Step();
+		Play.Find(Out + "Buttons/Replay");
+		Assert.Null(GameObject.Find(Out + "Buttons/Continue"));
+		Play.Run(1);
+		Assert.Null(GameObject.Find(Out + "Buttons/Replay"));
+		Assert.Equal("Continue  4", Play.Find(Out + "Content/ContinueText").GetComponent<UILabel>().text);
 		Assert.Equal("$0.99", Play.Find(Out + "Buttons/Continue/Price").GetComponent<UILabel>().text);
 		UICamera.Tap(Play.Find(Out + "Buttons/Continue"));
 		Play.Run(0.2f);
